@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: the host side, for the program that plays Unity's part (the example, the tests).
+// These are the only members that are not Unity's.
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        internal static readonly List<(string clip, float volume)> sounds = new List<(string clip, float volume)>();
+
+        /// <summary>Every AudioSource.PlayOneShot so far: the clip's name and the volume.</summary>
+        public static IReadOnlyList<(string clip, float volume)> Sounds => sounds;
+
+        /// <summary>What scripts threw, as logged.</summary>
+        public static IReadOnlyList<string> Errors => World.errors;
+
+        /// <summary>An empty world whose active scene is sceneName. PlayerPrefs are kept for the process.</summary>
+        public static void Start(string sceneName)
+        {
+            World.Reset();
+            sounds.Clear();
+            Input.held.Clear();
+            Input.previous.Clear();
+            Input.click = false;
+            Input.mousePosition = Vector3.zero;
+            Physics.Reset();
+            Application.quit = false;
+            Application.levels.Clear();
+            SceneManager.Reset(sceneName);
+        }
+
+        /// <summary>Runs count frames; false once Application.Quit has ended the loop.</summary>
+        public static bool Frame(int count = 1)
+        {
+            for (int i = 0; i < count && !Application.quit; i++) World.Frame();
+            return !Application.quit;
+        }
+
+        /// <summary>From the next frame on, exactly these keys are held.</summary>
+        public static void Hold(params KeyCode[] keys) => Input.held = new HashSet<KeyCode>(keys);
+
+        /// <summary>Moves the mouse, in pixels from the bottom left; with click, button 0 goes down on the next frame.</summary>
+        public static void Mouse(Vector3 position, bool click = false)
+        {
+            Input.mousePosition = position;
+            Input.click |= click;
+        }
+
+        /// <summary>Makes the object an asset: outside every scene, never found or sent messages, kept across loads.</summary>
+        public static void Prefab(GameObject go)
+        {
+            go.prefab = true;
+            foreach (Transform child in go.transform.children) Prefab(child.gameObject);
+        }
+
+        /// <summary>Points Application.persistentDataPath at a folder.</summary>
+        public static void DataPath(string folder) => Application.dataPath = folder;
+    }
+}
