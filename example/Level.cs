@@ -33,12 +33,14 @@ public static class Level
     }
 
     /// <summary>
-    /// What every level needs: the rules (TransitionController, LevelRulesController,
-    /// GravityController, PlayerShapeController, in that order), audio, save, camera, particles and
-    /// the transition canvas. The camera starts six cells up and along +x and +z from the player.
+    /// What every level needs: the save (first, so that it has read its file when the rules
+    /// start), the rules (TransitionController, LevelRulesController, GravityController,
+    /// PlayerShapeController, in that order), audio, camera, particles and the transition canvas.
+    /// The camera starts six cells up and along +x and +z from the player and, with follow, follows it.
     /// </summary>
-    public static GameObject Rules(Vector3 playerStart)
+    public static GameObject Rules(Vector3 playerStart, bool follow = true)
     {
+        Make("SaveController").AddComponent<Save>();
         GameObject rules = Make("LevelRules", "LevelRules");
         rules.AddComponent<TransitionController>();
         rules.AddComponent<LevelRulesController>().done = Material("done");
@@ -59,10 +61,9 @@ public static class Level
         clips.splash = Clip("splash");
         clips.leaf = Clip("leaf");
 
-        Make("SaveController").AddComponent<Save>();
         GameObject camera = Make("Main Camera", "MainCamera", playerStart + new Vector3(6, 6, 6));
         camera.AddComponent<Camera>();
-        camera.AddComponent<CameraController>();
+        if (follow) camera.AddComponent<CameraController>();
         Make("Gravity Particles").AddComponent<ParticleSystem>();
         Make("Gravity SubParticles").AddComponent<ParticleSystem>();
         GameObject canvas = Make("TransitionCanvas", "TransitionCanvas");
@@ -121,6 +122,20 @@ public static class Level
         return player;
     }
 
+    /// <summary>The exit to nextLevel, with its particles, and the objectives to collect first.</summary>
+    public static ExitController Exit(Vector3 at, string nextLevel, params Vector3[] objectives)
+    {
+        GameObject parent = Make("Objectives");
+        foreach (Vector3 objective in objectives)
+            Block("Objective", "Untagged", objective, true, parent.transform).AddComponent<ObjectiveController>();
+        GameObject particles = Make("ExitParticles", position: at);
+        ExitController exit = Block("Exit", "Untagged", at, true).AddComponent<ExitController>();
+        exit.nextLevel = nextLevel;
+        exit.mat = Material("open exit");
+        exit.system = particles.AddComponent<ParticleSystem>();
+        return exit;
+    }
+
     /// <summary>
     /// Level1: a 5 by 3 floor, a Wall, a WallClimb, one ceiling block over the start, two
     /// objectives and the exit to Level2. Returns the player.
@@ -135,15 +150,7 @@ public static class Level
         Block("Ceiling", "Floor", new Vector3(0, 3, 0));
         Block("Wall", "Wall", new Vector3(1, 1, -1));
         Block("WallClimb", "WallClimb", new Vector3(2, 1, 0));
-        GameObject objectives = Make("Objectives");
-        foreach (Vector3 at in new[] { new Vector3(3, 1, 1), new Vector3(1, 1, 1) })
-            Block("Objective", "Untagged", at, true, objectives.transform).AddComponent<ObjectiveController>();
-        GameObject particles = Make("ExitParticles", position: new Vector3(-1, 1, 1));
-        GameObject exit = Block("Exit", "Untagged", new Vector3(-1, 1, 1), true);
-        ExitController controller = exit.AddComponent<ExitController>();
-        controller.nextLevel = "Level2";
-        controller.mat = Material("open exit");
-        controller.system = particles.AddComponent<ParticleSystem>();
+        Exit(new Vector3(-1, 1, 1), "Level2", new Vector3(3, 1, 1), new Vector3(1, 1, 1));
         return Cube(start);
     }
 }

@@ -5,12 +5,6 @@ using static Play;
 
 public class MovementTests
 {
-    static GameObject Example()
-    {
-        Host.Start("Level1");
-        return Level.Build();
-    }
-
     static int Rolls => Host.Sounds.Count(s => s.clip == "roll" && s.volume == 0.03f);
 
     [Fact]
@@ -55,7 +49,7 @@ public class MovementTests
     [Fact]
     public void WithNoFloorTheCubeFallsAndCannotRollMeanwhile()
     {
-        GameObject player = Cube(new Vector3(0, 1, 0), new Vector3(0, 0, 0), new Vector3(1, -2, 0), new Vector3(2, -2, 0));
+        GameObject player = Cube("Level1", new Vector3(0, 1, 0), new Vector3(0, 0, 0), new Vector3(1, -2, 0), new Vector3(2, -2, 0));
         Hold(34, KeyCode.S);
         Assert.Equal(1f, player.transform.position.x);
         Assert.InRange(player.transform.position.y, -0.9f, 0.9f);

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +10,18 @@ using Xunit;
 /// <summary>Helpers that play the host's part.</summary>
 static class Play
 {
+    public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "standin-tests-" + Environment.ProcessId);
+    public static string SaveFile => Path.Combine(DataDir, "GameState.save");
+
+    /// <summary>An empty world for the scene, whose persistent data folder holds no save yet.</summary>
+    public static void World(string scene)
+    {
+        Host.Start(scene);
+        Directory.CreateDirectory(DataDir);
+        File.Delete(SaveFile);
+        Host.DataPath(DataDir);
+    }
+
     /// <summary>Holds the keys for that many frames.</summary>
     public static void Hold(int frames, params KeyCode[] keys)
     {
@@ -17,12 +32,24 @@ static class Play
     public static void At(Vector3 expected, GameObject go) =>
         Assert.True(go.transform.position == expected, $"{go.name} at {go.transform.position}, expected {expected}");
 
+    /// <summary>Floor cells along x at y 0.</summary>
+    public static Vector3[] Row(int from, int to) => Enumerable.Range(from, to - from + 1).Select(x => new Vector3(x, 0, 0)).ToArray();
+
     /// <summary>A scene of its own: the level's rules, Floor blocks at the given cells and the cube on start.</summary>
-    public static GameObject Cube(Vector3 start, params Vector3[] floor)
+    public static GameObject Cube(string scene, Vector3 start, params Vector3[] floor)
     {
-        Host.Start("Level1");
+        World(scene);
         Level.Rules(start);
         foreach (Vector3 at in floor) Level.Block("Floor", "Floor", at);
         return Level.Cube(start);
     }
+
+    /// <summary>The example's level.</summary>
+    public static GameObject Example()
+    {
+        World("Level1");
+        return Level.Build();
+    }
+
+    public static string[] Sounds => Host.Sounds.Select(s => s.clip).ToArray();
 }
