@@ -59,8 +59,7 @@ public class HelpScript : MonoBehaviour {
 
 		text.transform.LookAt (camera.transform);
 
-		// Uses a literal 0.4 rather than speed, so changing speed has no effect here.
-		text.transform.position = Vector3.MoveTowards (text.transform.position, target, 0.4f * Time.deltaTime);
+		text.transform.position = Vector3.MoveTowards (text.transform.position, target, speed * Time.deltaTime);
 
 	}
 

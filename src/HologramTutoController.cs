@@ -48,7 +48,7 @@ public class HologramTutoController : MonoBehaviour
         yield return Roll(0, -1, 1, false, floor);
         yield return Roll(0, -1, 1, false, floor);
         yield return Roll(0, -1, 1, false, floor);
-        yield return Climb(0, -1, -1, 0, 1);
+        yield return Climb(0, -1, -1, 0, 1, wall);
         yield return Blink("zn", 3);
         yield return Blink("xn", 3);
 

@@ -49,7 +49,7 @@ public class MovingPlatformController : MonoBehaviour {
             StartCoroutine(MoveOnce());
         }
         else if (!onDetection) {
-            StartCoroutine(MoveOnce());
+            StartCoroutine(Move());
         }
     }
 
