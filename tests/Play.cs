@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine is one world per process, so tests run one at a time.
@@ -35,10 +36,19 @@ static class Play
     /// <summary>Floor cells along x at y 0.</summary>
     public static Vector3[] Row(int from, int to) => Enumerable.Range(from, to - from + 1).Select(x => new Vector3(x, 0, 0)).ToArray();
 
-    /// <summary>A scene of its own: the level's rules, Floor blocks at the given cells and the cube on start.</summary>
+    /// <summary>
+    /// A scene of its own: the level's rules, Floor blocks at the given cells and the cube on start.
+    /// A reload of the scene builds the same again.
+    /// </summary>
     public static GameObject Cube(string scene, Vector3 start, params Vector3[] floor)
     {
         World(scene);
+        SceneManager.sceneLoaded += (s, mode) => { if (s.name == scene) Build(start, floor); };
+        return Build(start, floor);
+    }
+
+    static GameObject Build(Vector3 start, Vector3[] floor)
+    {
         Level.Rules(start);
         foreach (Vector3 at in floor) Level.Block("Floor", "Floor", at);
         return Level.Cube(start);
