@@ -435,9 +435,8 @@ public class PlayerMovement : MonoBehaviour
             i++;
             currentTheta = 3 * pi / 4 + i * incrementor;
             transform.position = startPos + new Vector3(x * (.5f * (float)Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f), .5f * (float)Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - .5f, z * (.5f * (float)Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f));
-            // 7.5° per step adds up to 90° only for the 12 normal steps; sprint's 6 steps turn
-            // 45°, and the final rotation reset hides it.
-            transform.Rotate(7.5f * z, 0, -7.5f * x);
+            // 90/limit degrees a step, so both the 12 normal steps and sprint's 6 tip a quarter turn.
+            transform.Rotate(90f / limit * z, 0, -90f / limit * x);
             yield return new WaitForSeconds(moveSpeed);
         }
 

@@ -60,6 +60,10 @@ public class ServerScript : MonoBehaviour {
     }
 
     void Update() {
+        if (!GetComponent<NetworkView>().isMine) {
+            SyncedMovement();
+            return;
+        }
         if (Input.GetKey(KeyCode.R)) {
             SceneManager.LoadScene(currentScene.name, LoadSceneMode.Single);
         }
@@ -345,8 +349,8 @@ public class ServerScript : MonoBehaviour {
         }
         else
         {
-            stream.Serialize(ref syncRotation);
             stream.Serialize(ref syncPosition);
+            stream.Serialize(ref syncRotation);
 
             syncTime = 0f;
             // Interpolation time is the gap between the last two received updates.
