@@ -71,20 +71,13 @@ public static class Level
         return rules;
     }
 
-    /// <summary>The cube player, named and tagged Player, with its skin, core and six detectors one cell away.</summary>
-    public static GameObject Cube(Vector3 position)
+    /// <summary>The cube's body, named and tagged Player: its skin, its core and six detectors one cell away.</summary>
+    public static GameObject Body(Vector3 position)
     {
         GameObject player = Make("Player", "Player", position);
         player.AddComponent<Rigidbody>();
         player.AddComponent<BoxCollider>();
         player.AddComponent<MeshRenderer>();
-        player.AddComponent<PlayerController>();
-        BlinkAbility blink = player.AddComponent<BlinkAbility>();
-        blink.hologramOriginal = Prefab(Make("Hologram"));
-        blink.lineOriginal = Prefab(Make("Line"));
-        blink.lineOriginal.AddComponent<LineRenderer>();
-        player.AddComponent<KeyController>();
-        player.AddComponent<DeathController>().remains = Prefab(Make("Remains"));
         Block("PlayerSkin", "PlayerSkin", position, parent: player.transform);
         GameObject core = Make("PlayerCore", position: position, parent: player.transform);
         core.AddComponent<Rigidbody>().useGravity = false;
@@ -97,6 +90,20 @@ public static class Level
         Sensor<DetectorYP>(detectors, new Vector3(0, 1, 0));
         Sensor<DetectorZN>(detectors, new Vector3(0, 0, -1));
         Sensor<DetectorZP>(detectors, new Vector3(0, 0, 1));
+        return player;
+    }
+
+    /// <summary>The cube player: its body with PlayerController, BlinkAbility, KeyController and DeathController.</summary>
+    public static GameObject Cube(Vector3 position)
+    {
+        GameObject player = Body(position);
+        player.AddComponent<PlayerController>();
+        BlinkAbility blink = player.AddComponent<BlinkAbility>();
+        blink.hologramOriginal = Prefab(Make("Hologram"));
+        blink.lineOriginal = Prefab(Make("Line"));
+        blink.lineOriginal.AddComponent<LineRenderer>();
+        player.AddComponent<KeyController>();
+        player.AddComponent<DeathController>().remains = Prefab(Make("Remains"));
         return player;
     }
 

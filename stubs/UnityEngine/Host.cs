@@ -54,6 +54,18 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children) Prefab(child.gameObject);
         }
 
+        /// <summary>Makes the object's NetworkView a remote copy: not this peer's.</summary>
+        public static void Remote(GameObject go) => go.GetComponent<NetworkView>().remote = true;
+
+        /// <summary>Syncs a networked object to its copy: OnSerializeNetworkView writes on the one, then reads on the other.</summary>
+        public static void Sync(GameObject owner, GameObject copy)
+        {
+            var stream = new BitStream();
+            World.SendMessage(owner, "OnSerializeNetworkView", stream, new NetworkMessageInfo());
+            stream.isWriting = false;
+            World.SendMessage(copy, "OnSerializeNetworkView", stream, new NetworkMessageInfo());
+        }
+
         /// <summary>Points Application.persistentDataPath at a folder.</summary>
         public static void DataPath(string folder) => Application.dataPath = folder;
     }
