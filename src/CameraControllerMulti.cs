@@ -42,9 +42,8 @@ public class CameraControllerMulti : NetworkBehaviour {
     // Update is called once per frame
     void LateUpdate()
     {
-        // A non-local camera is left alone only while it is rotating; otherwise it still reads
-        // this machine's keys.
-        if (!isLocalPlayer && is_rotating) return;
+        // Only the local player's camera reads this machine's keys, and not while it is rotating.
+        if (!isLocalPlayer || is_rotating) return;
         // Zoom in / out
         if (Input.GetKey(KeyCode.DownArrow))
         {
@@ -67,8 +66,6 @@ public class CameraControllerMulti : NetworkBehaviour {
         // keep looking at player while rotating 
         if (Input.GetKey(KeyCode.LeftArrow) && !Input.GetKey(KeyCode.RightArrow))
         {
-            // A coroutine is started every frame the key is held, so several rotations can run at
-            // once.
             StartCoroutine(RotateAroundPlayer(-1));
         }
         else if (Input.GetKey(KeyCode.RightArrow) && !Input.GetKey(KeyCode.LeftArrow))

@@ -4,11 +4,13 @@ public class KeyController : MonoBehaviour
 {
     private PlayerControllerBase playerControllerBase;
     private CameraController cameraController;
+    private CameraControllerMulti cameraControllerMulti;
 
     private void Start()
     {
         playerControllerBase = GetComponent<PlayerControllerBase>();
         cameraController = GameObject.FindWithTag("MainCamera").GetComponent<CameraController>();
+        cameraControllerMulti = GetComponentInChildren<CameraControllerMulti>();
     }
     /* Method to update keys according to camera position
      * (When you will rotat the camera, rotate keys)
@@ -19,7 +21,8 @@ public class KeyController : MonoBehaviour
         Start();
         // Z, Q, S, D are forward, left, back and right on an AZERTY layout. Each camera corner
         // turns the mapping a quarter turn; a position matching no case keeps the previous keys.
-        switch (cameraController.relative_position)
+        // A multiplayer player's own camera gives the quadrant; its enum lists the same corners.
+        switch (cameraControllerMulti != null ? (CameraController.CameraRelativePosition)cameraControllerMulti.relative_position : cameraController.relative_position)
         {
             //Camera XP / ZP
             case CameraController.CameraRelativePosition.XPZP:

@@ -1,6 +1,7 @@
 using UnityEngine;
+using UnityEngine.Networking;
 
-public abstract class PlayerControllerBase : MonoBehaviour {
+public abstract class PlayerControllerBase : NetworkBehaviour {
     public bool god_mode;
     public bool is_being_teleported;
     /// <summary>

@@ -7,11 +7,10 @@ using UnityEngine.SceneManagement;
 /// Player movement for networked play: rolls one cube per move or climbs over a wall, with a
 /// free-flying god mode; only the local player reads input.
 /// </summary>
-public class PlayerControllerMulti : NetworkBehaviour {
+public class PlayerControllerMulti : PlayerControllerBase {
 
-    public bool is_moving, is_climbing, is_being_teleported, god_mode;
+    public bool is_moving, is_climbing;
     public bool can_move = true;
-    public KeyCode moveXN = KeyCode.Z, moveZN = KeyCode.Q, moveXP = KeyCode.S, moveZP = KeyCode.D;
 
     bool can_jc = true, water;
     /// <summary>
