@@ -261,33 +261,6 @@ public class LevelObjectTests
         Assert.True(GameObject.Find("Player").activeSelf);
     }
 
-    static GameObject Projectile(string name)
-    {
-        GameObject projectile = Level.Block(name, "Untagged", Vector3.zero, true);
-        projectile.AddComponent<Rigidbody>().useGravity = false;
-        projectile.AddComponent<ProjectileController>();
-        Level.Make("Trail", parent: projectile.transform);
-        Host.Prefab(projectile);
-        return projectile;
-    }
-
-    static ShootingEnemyController Turret(Vector3 at, string projectile)
-    {
-        var turret = Level.Make("Turret", position: at).AddComponent<ShootingEnemyController>();
-        turret.projectile = Projectile(projectile);
-        turret.bulletSpeed = 300;
-        return turret;
-    }
-
-    /// <summary>How many live copies of the projectile there are: Find sees each in turn while the others are renamed.</summary>
-    static int Shots(string name)
-    {
-        var found = new System.Collections.Generic.List<GameObject>();
-        for (GameObject shot; (shot = GameObject.Find(name + "(Clone)")) != null; shot.name = "counted") found.Add(shot);
-        foreach (GameObject shot in found) shot.name = name + "(Clone)";
-        return found.Count;
-    }
-
     [Fact]
     public void ShootingEnemiesFireAlongTheirForwardAndProjectilesHitWallsTimeOutOrKill()
     {

@@ -165,15 +165,8 @@ public class OlderControllerTests
         World("Level1");
         GameObject cube = ServerScene();
         SceneManager.sceneLoaded += (s, m) => ServerScene();
-        Hold(14, KeyCode.S);
-        At(new Vector3(1, 1, 0), cube);
-        Assert.Equal(("roll", 0.03f), Host.Sounds.Single());
-        Hold(23, KeyCode.S);
-        At(new Vector3(2, 2, 0), cube);
-        Hold(5);
-        Hold(1, KeyCode.G);
-        Hold(2, KeyCode.Space);
-        At(new Vector3(2, 4, 0), cube);
+        RollsClimbsAndFlies(cube);
+        Assert.Equal(2, Host.Sounds.Count(s => s == ("roll", 0.03f)));
         Hold(1, KeyCode.R);
         Hold(1);
         Assert.NotSame(cube, GameObject.Find("Player"));

@@ -33,6 +33,19 @@ static class Play
     public static void At(Vector3 expected, GameObject go) =>
         Assert.True(go.transform.position == expected, $"{go.name} at {go.transform.position}, expected {expected}");
 
+    /// <summary>From (0, 1, 0), with a WallClimb at (2, 1, 0): rolls one cell, climbs onto it, then flies two up in god mode.</summary>
+    public static void RollsClimbsAndFlies(GameObject cube)
+    {
+        Hold(14, KeyCode.S);
+        At(new Vector3(1, 1, 0), cube);
+        Hold(23, KeyCode.S);
+        At(new Vector3(2, 2, 0), cube);
+        Hold(5);
+        Hold(1, KeyCode.G);
+        Hold(2, KeyCode.Space);
+        At(new Vector3(2, 4, 0), cube);
+    }
+
     /// <summary>Floor cells along x at y 0.</summary>
     public static Vector3[] Row(int from, int to) => Enumerable.Range(from, to - from + 1).Select(x => new Vector3(x, 0, 0)).ToArray();
 
@@ -59,6 +72,33 @@ static class Play
     {
         World("Level1");
         return Level.Build();
+    }
+
+    public static GameObject Projectile(string name)
+    {
+        GameObject projectile = Level.Block(name, "Untagged", Vector3.zero, true);
+        projectile.AddComponent<Rigidbody>().useGravity = false;
+        projectile.AddComponent<ProjectileController>();
+        Level.Make("Trail", parent: projectile.transform);
+        Host.Prefab(projectile);
+        return projectile;
+    }
+
+    public static ShootingEnemyController Turret(Vector3 at, string projectile)
+    {
+        var turret = Level.Make("Turret", position: at).AddComponent<ShootingEnemyController>();
+        turret.projectile = Projectile(projectile);
+        turret.bulletSpeed = 300;
+        return turret;
+    }
+
+    /// <summary>How many live copies of the projectile there are: Find sees each in turn while the others are renamed.</summary>
+    public static int Shots(string name)
+    {
+        var found = new System.Collections.Generic.List<GameObject>();
+        for (GameObject shot; (shot = GameObject.Find(name + "(Clone)")) != null; shot.name = "counted") found.Add(shot);
+        foreach (GameObject shot in found) shot.name = name + "(Clone)";
+        return found.Count;
     }
 
     public static string[] Sounds => Host.Sounds.Select(s => s.clip).ToArray();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the host side, for the program that plays Unity's part (the example, the tests).
 // These are the only members that are not Unity's.
 using System.Collections.Generic;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -27,6 +28,7 @@ namespace UnityEngine
             Physics.Reset();
             Application.quit = false;
             Application.levels.Clear();
+            NetworkManager.singleton = null;
             SceneManager.Reset(sceneName);
         }
 
@@ -52,6 +54,26 @@ namespace UnityEngine
         {
             go.prefab = true;
             foreach (Transform child in go.transform.children) Prefab(child.gameObject);
+        }
+
+        /// <summary>Makes the object the local player: isLocalPlayer on its NetworkBehaviours, then OnStartLocalPlayer.</summary>
+        public static void LocalPlayer(GameObject go)
+        {
+            var behaviours = new List<NetworkBehaviour>();
+            Collect(go.transform, behaviours);
+            foreach (NetworkBehaviour nb in behaviours) nb.localPlayer = true;
+            foreach (NetworkBehaviour nb in behaviours)
+            {
+                try { nb.OnStartLocalPlayer(); }
+                catch (System.Exception e) { World.Log(e); }
+            }
+        }
+
+        static void Collect(Transform t, List<NetworkBehaviour> into)
+        {
+            foreach (Component c in t.gameObject.components)
+                if (c is NetworkBehaviour nb) into.Add(nb);
+            foreach (Transform child in t.children) Collect(child, into);
         }
 
         /// <summary>Makes the object's NetworkView a remote copy: not this peer's.</summary>

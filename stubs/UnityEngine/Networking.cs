@@ -1,9 +1,13 @@
-// Stand-in for the Unity engine: UnityEngine.Networking, Unity's high-level network API.
+// Stand-in for the Unity engine: UnityEngine.Networking, Unity's high-level network API. No sockets:
+// one process holds the server and its clients, and the host makes an object the local player.
+using System;
+
 namespace UnityEngine.Networking
 {
     public class NetworkBehaviour : MonoBehaviour
     {
-        public bool isLocalPlayer { get; internal set; }
+        [NonSerialized] internal bool localPlayer;
+        public bool isLocalPlayer => localPlayer;
         public virtual void OnStartLocalPlayer() { }
         public virtual bool OnSerialize(NetworkWriter writer, bool initialState) => false;
         public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
@@ -12,7 +16,16 @@ namespace UnityEngine.Networking
     public class NetworkManager : MonoBehaviour
     {
         public static NetworkManager singleton { get; internal set; }
-        public virtual void ServerChangeScene(string newSceneName) { }
+
+        /// <summary>Set when it wakes; like Unity's, it is kept across scene loads.</summary>
+        void Awake()
+        {
+            singleton = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        /// <summary>Loads the scene, here for the server and its clients alike.</summary>
+        public virtual void ServerChangeScene(string newSceneName) => SceneManagement.SceneManager.LoadScene(newSceneName);
     }
 
     public class NetworkConnection { }
