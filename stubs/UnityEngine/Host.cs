@@ -29,6 +29,8 @@ namespace UnityEngine
             Application.quit = false;
             Application.levels.Clear();
             NetworkManager.singleton = null;
+            Network.Reset();
+            GUI.Reset();
             SceneManager.Reset(sceneName);
         }
 
@@ -76,8 +78,34 @@ namespace UnityEngine
             foreach (Transform child in t.children) Collect(child, into);
         }
 
-        /// <summary>Makes the object's NetworkView a remote copy: not this peer's.</summary>
-        public static void Remote(GameObject go) => go.GetComponent<NetworkView>().remote = true;
+        /// <summary>Makes the object a remote copy, not this peer's: its NetworkView's, and owned by the player given.</summary>
+        public static void Remote(GameObject go, NetworkPlayer owner = default)
+        {
+            NetworkView view = go.GetComponent<NetworkView>();
+            if (view != null) view.remote = true;
+            Network.owners[go] = owner.id;
+        }
+
+        /// <summary>A remote player joins this server, with its ping; scripts get OnPlayerConnected.</summary>
+        public static NetworkPlayer Join(int ping) => Network.Join(ping);
+
+        /// <summary>The player leaves; scripts get OnPlayerDisconnected.</summary>
+        public static void Leave(NetworkPlayer player) => Network.Leave(player);
+
+        /// <summary>The legacy server this peer started: its players and port.</summary>
+        public static (int players, int port) Hosted => (Network.maxPlayers, Network.port);
+
+        /// <summary>The legacy server this peer joined: its address and port.</summary>
+        public static (string address, int port) Joined => (Network.address, Network.port);
+
+        /// <summary>What the GUI showed in the last frame: "window:", "label:", "button:" and "field:" with their text.</summary>
+        public static IReadOnlyList<string> Shown => GUI.shown;
+
+        /// <summary>The button returns true once, the next time it is shown.</summary>
+        public static void Click(string button) => GUI.clicks.Add(button);
+
+        /// <summary>The field showing that text returns the text typed, once.</summary>
+        public static void Type(string field, string text) => GUI.typed[field] = text;
 
         /// <summary>Syncs a networked object to its copy: OnSerializeNetworkView writes on the one, then reads on the other.</summary>
         public static void Sync(GameObject owner, GameObject copy)

@@ -1,11 +1,16 @@
-// Stand-in for the Unity engine: the legacy Network API. No sockets are opened: the remote peer is the host.
+// Stand-in for the Unity engine: the legacy Network API. No sockets are opened and no address is
+// dialled: the remote peer is the host, which makes players join or leave and syncs objects.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum NetworkPeerType { Disconnected, Server, Client }
 
-    public struct NetworkPlayer { }
+    public struct NetworkPlayer
+    {
+        internal int id;
+        internal int ping;
+    }
 
     public struct NetworkMessageInfo { }
 
@@ -47,14 +52,87 @@ namespace UnityEngine
 
     public static class Network
     {
+        internal static readonly List<NetworkPlayer> peers = new List<NetworkPlayer>();
+        internal static readonly Dictionary<GameObject, int> owners = new Dictionary<GameObject, int>();
+        internal static int maxPlayers, port, lastId;
+        internal static string address;
         public static NetworkPeerType peerType { get; private set; }
-        public static NetworkPlayer[] connections => new NetworkPlayer[0];
-        public static void InitializeServer(int connections, int listenPort, bool useNat) { }
-        public static void Connect(string IP, int remotePort) { }
-        public static void Disconnect() { }
-        public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group) => Object.Instantiate(prefab, position, rotation);
-        public static int GetAveragePing(NetworkPlayer player) => 0;
+
+        internal static void Reset()
+        {
+            peers.Clear();
+            owners.Clear();
+            maxPlayers = port = lastId = 0;
+            address = null;
+            peerType = NetworkPeerType.Disconnected;
+        }
+
+        /// <summary>On a server, the players connected; on a client, the server.</summary>
+        public static NetworkPlayer[] connections => peers.ToArray();
+
+        public static void InitializeServer(int connections, int listenPort, bool useNat)
+        {
+            peerType = NetworkPeerType.Server;
+            maxPlayers = connections;
+            port = listenPort;
+        }
+
+        /// <summary>Records the server joined; it runs in this process, so its ping is 0.</summary>
+        public static void Connect(string IP, int remotePort)
+        {
+            peerType = NetworkPeerType.Client;
+            address = IP;
+            port = remotePort;
+            peers.Add(new NetworkPlayer { id = ++lastId });
+        }
+
+        public static void Disconnect()
+        {
+            peerType = NetworkPeerType.Disconnected;
+            peers.Clear();
+            foreach (GameObject go in new List<GameObject>(World.objects))
+                if (go.InScene) World.SendMessage(go, "OnDisconnectedFromServer");
+        }
+
+        /// <summary>An Instantiate whose copy belongs to this peer.</summary>
+        public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
+        {
+            Object copy = Object.Instantiate(prefab, position, rotation);
+            owners[Object.Root(copy)] = 0;
+            return copy;
+        }
+
+        public static int GetAveragePing(NetworkPlayer player) => player.ping;
+
+        /// <summary>No script sends an RPC, so none is ever buffered here and there is none to remove.</summary>
         public static void RemoveRPCs(NetworkPlayer player) { }
-        public static void DestroyPlayerObjects(NetworkPlayer player) { }
+
+        /// <summary>Destroys the objects that player owns.</summary>
+        public static void DestroyPlayerObjects(NetworkPlayer player)
+        {
+            foreach (var owned in new List<KeyValuePair<GameObject, int>>(owners))
+                if (owned.Value == player.id) Object.Destroy(owned.Key);
+        }
+
+        /// <summary>The host's part: a remote player joins this server, or leaves it.</summary>
+        internal static NetworkPlayer Join(int ping)
+        {
+            var player = new NetworkPlayer { id = ++lastId, ping = ping };
+            peers.Add(player);
+            Broadcast("OnPlayerConnected", player);
+            return player;
+        }
+
+        internal static void Leave(NetworkPlayer player)
+        {
+            peers.RemoveAll(p => p.id == player.id);
+            Broadcast("OnPlayerDisconnected", player);
+        }
+
+        static void Broadcast(string message, NetworkPlayer player)
+        {
+            foreach (GameObject go in new List<GameObject>(World.objects))
+                if (go.InScene) World.SendMessage(go, message, player);
+        }
     }
 }

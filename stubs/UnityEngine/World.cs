@@ -51,6 +51,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             GUI.BeginFrame();
             Broadcast("OnGUI");
+            GUI.EndFrame();
             RunCoroutines(true);
             DestroyQueued();
             inFrame = false;
