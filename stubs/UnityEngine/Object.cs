@@ -24,7 +24,7 @@ namespace UnityEngine
 
         internal static GameObject Root(Object o) => o as GameObject ?? ((Component)o).gameObject;
 
-        internal static T Copy<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
+        static T Copy<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
             GameObject source = Root(original);
             var map = new Dictionary<Object, Object>();
