@@ -82,8 +82,7 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationQuit to every script; then the host loop ends.</summary>
         public static void Quit()
         {
-            foreach (GameObject go in new List<GameObject>(World.objects))
-                if (go.InScene) World.SendMessage(go, "OnApplicationQuit");
+            World.SendToAll("OnApplicationQuit");
             quit = true;
         }
 

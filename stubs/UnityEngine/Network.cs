@@ -90,8 +90,7 @@ namespace UnityEngine
         {
             peerType = NetworkPeerType.Disconnected;
             peers.Clear();
-            foreach (GameObject go in new List<GameObject>(World.objects))
-                if (go.InScene) World.SendMessage(go, "OnDisconnectedFromServer");
+            World.SendToAll("OnDisconnectedFromServer");
         }
 
         /// <summary>An Instantiate whose copy belongs to this peer.</summary>
@@ -119,20 +118,14 @@ namespace UnityEngine
         {
             var player = new NetworkPlayer { id = ++lastId, ping = ping };
             peers.Add(player);
-            Broadcast("OnPlayerConnected", player);
+            World.SendToAll("OnPlayerConnected", player);
             return player;
         }
 
         internal static void Leave(NetworkPlayer player)
         {
             peers.RemoveAll(p => p.id == player.id);
-            Broadcast("OnPlayerDisconnected", player);
-        }
-
-        static void Broadcast(string message, NetworkPlayer player)
-        {
-            foreach (GameObject go in new List<GameObject>(World.objects))
-                if (go.InScene) World.SendMessage(go, message, player);
+            World.SendToAll("OnPlayerDisconnected", player);
         }
     }
 }

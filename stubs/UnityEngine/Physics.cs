@@ -131,7 +131,7 @@ namespace UnityEngine
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb != null && go.InScene) Move(rb, colliders, Time.deltaTime);
             }
-            Messages(Colliders());
+            Messages(colliders);
         }
 
         /// <summary>Falls with gravity, then moves one axis at a time, stopping flush against a solid collider ahead.</summary>

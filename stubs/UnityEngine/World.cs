@@ -117,6 +117,13 @@ namespace UnityEngine
                 Wake(child.gameObject);
         }
 
+        /// <summary>Sends the message to every script in the scene.</summary>
+        internal static void SendToAll(string message, params object[] args)
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (go.InScene) SendMessage(go, message, args);
+        }
+
         internal static void SendMessage(GameObject go, string message, params object[] args)
         {
             foreach (Component c in go.components.ToArray())
