@@ -34,13 +34,13 @@ public static class Level
 
     /// <summary>
     /// What every level needs: the save (first, so that it has read its file when the rules
-    /// start), the rules (TransitionController, LevelRulesController, GravityController,
+    /// start; made only while none exists, since it is kept across loads), the rules (TransitionController, LevelRulesController, GravityController,
     /// PlayerShapeController, in that order), audio, camera, particles and the transition canvas.
     /// The camera starts six cells up and along +x and +z from the player and, with follow, follows it.
     /// </summary>
     public static GameObject Rules(Vector3 playerStart, bool follow = true)
     {
-        Make("SaveController").AddComponent<Save>();
+        if (GameObject.Find("SaveController") == null) Make("SaveController").AddComponent<Save>();
         GameObject rules = Make("LevelRules", "LevelRules");
         rules.AddComponent<TransitionController>();
         rules.AddComponent<LevelRulesController>().done = Material("done");

@@ -21,13 +21,14 @@ public static class Program
         {
             string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) continue;
-            if (parts.Length != 2 || !int.TryParse(parts[1], out int frames))
+            string[] names = parts[0] == "-" ? new string[0] : parts[0].Split('+');
+            if (parts.Length != 2 || !int.TryParse(parts[1], out int frames)
+                || !names.All(k => Enum.TryParse(k, true, out KeyCode key) && Enum.IsDefined(key)))
             {
                 Console.WriteLine($"? expected KEYS FRAMES, such as 'D 14' or 'LeftShift+D 8': {line}");
                 continue;
             }
-            KeyCode[] keys = parts[0] == "-" ? new KeyCode[0]
-                : parts[0].Split('+').Select(k => Enum.Parse<KeyCode>(k, true)).ToArray();
+            KeyCode[] keys = names.Select(k => Enum.Parse<KeyCode>(k, true)).ToArray();
             Host.Hold(keys);
             bool running = Host.Frame(frames);
             GameObject player = GameObject.Find("Player");

@@ -17,9 +17,13 @@ public class LevelFlowTests
     public void ObjectivesOpenTheExitWhichSavesAndLoadsTheNextLevel()
     {
         Cube("Level1", new Vector3(0, 1, 0), Row(0, 3));
+        Hold(15);
+        Hold(3, KeyCode.R);
+        Hold(6);
+        GameObject canvas = GameObject.FindWithTag("TransitionCanvas");
+        Hold(30);
         ExitController exit = Level.Exit(new Vector3(1, 1, 0), "Level2", new Vector3(2, 1, 0), new Vector3(3, 1, 0));
         GameObject particles = GameObject.Find("ExitParticles");
-        GameObject canvas = GameObject.FindWithTag("TransitionCanvas");
         Hold(14, KeyCode.S);
         Assert.Equal(2, exit.nbObjectives);
         Assert.False(Save.level1);
@@ -45,7 +49,8 @@ public class LevelFlowTests
         Host.Frame(10);
         Assert.Equal("Level2", Scene);
         Assert.Equal(-9.81f, Physics.gravity.y, 3);
-        Assert.True(Save.level1);
+        Application.Quit();
+        Assert.Contains("\"level1\":true", File.ReadAllText(SaveFile));
     }
 
     [Theory]
