@@ -38,7 +38,7 @@ public class ClientScript : NetworkBehaviour {
     private void Awake(){
         is_being_teleported = false;
 
-        skin = GameObject.FindWithTag("PlayerSkin");
+        skin = transform.FindChild("PlayerSkin").gameObject;
         currentScene = SceneManager.GetActiveScene();
         detectorController = GetComponentInChildren<DetectorController>();
         audioController = GetComponent<AudioController>();

@@ -48,7 +48,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		player = GameObject.Find ("PlayerMulti");
+		player = gameObject;
 	}
 
 	// Update is called once per frame
@@ -616,8 +616,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 	}
 	
 	void CheatMove(int x, int z){
-		// Moves the object found as PlayerMulti relative to this transform's position, in one
-		// instant step.
+		// Moves this cube one step from its position, in one instant step.
 		player.transform.position = new Vector3 (transform.position.x + x, transform.position.y, transform.position.z + z);
 	}
 	

@@ -37,9 +37,8 @@ public class ServerScript : MonoBehaviour {
     void Awake() {
         is_being_teleported = false;
 
-        // Found by tag across the scene, not under this object, so it must be the only object
-        // tagged "PlayerSkin".
-        skin = GameObject.FindWithTag("PlayerSkin");
+        // This cube's own skin, found under this object.
+        skin = transform.FindChild("PlayerSkin").gameObject;
         currentScene = SceneManager.GetActiveScene();
 
 

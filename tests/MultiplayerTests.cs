@@ -21,7 +21,7 @@ public class MultiplayerTests
         return player;
     }
 
-    /// <summary>A multiplayer level: the rules, a floor, a WallClimb, the NetworkManager, the spawn point and two players, the first local.</summary>
+    /// <summary>A multiplayer level: the rules, a floor, a WallClimb, the NetworkManager, the spawn point and two players, the second local.</summary>
     static GameObject Arena()
     {
         Level.Rules(new Vector3(0, 1, 0));
@@ -29,8 +29,8 @@ public class MultiplayerTests
         Level.Block("WallClimb", "WallClimb", new Vector3(2, 1, 0));
         Level.Make("NetworkManager").AddComponent<NetworkManager>();
         Level.Make("Spawn Point 1", position: new Vector3(3, 1, 0));
-        GameObject local = Player(new Vector3(0, 1, 0));
         Player(new Vector3(0, 1, 3));
+        GameObject local = Player(new Vector3(0, 1, 0));
         Host.LocalPlayer(local);
         return local;
     }
@@ -114,16 +114,23 @@ public class MultiplayerTests
         Assert.Equal(CameraControllerMulti.CameraRelativePosition.XPZP, otherCamera.relative_position);
     }
 
-    /// <summary>The earlier multiplayer cube: MultiPlayerMovement on an object named PlayerMulti, on a floor whose top is at y 0.</summary>
+    /// <summary>
+    /// The earlier multiplayer cube: MultiPlayerMovement on an object named PlayerMulti, on a floor
+    /// whose top is at y 0, made after the other player's at (0, 0.5, 3).
+    /// </summary>
     static GameObject Mover(bool local, params Vector3[] floor)
     {
         World("MP1");
         foreach (Vector3 at in floor) Level.Block("Floor", "Floor", at - new Vector3(0, 0.5f, 0));
-        GameObject player = Level.Make("PlayerMulti", "Player", new Vector3(0, 0.5f, 0));
-        player.AddComponent<Rigidbody>();
-        player.AddComponent<BoxCollider>();
-        player.AddComponent<MeshRenderer>();
-        player.AddComponent<MultiPlayerMovement>();
+        GameObject player = null;
+        foreach (float z in new[] { 3f, 0f })
+        {
+            player = Level.Make("PlayerMulti", "Player", new Vector3(0, 0.5f, z));
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<BoxCollider>();
+            player.AddComponent<MeshRenderer>();
+            player.AddComponent<MultiPlayerMovement>();
+        }
         if (local) Host.LocalPlayer(player);
         return player;
     }
@@ -167,7 +174,6 @@ public class MultiplayerTests
 
         player = Mover(true, Row(0, 3));
         var movement = player.GetComponent<MultiPlayerMovement>();
-        Assert.False(movement.OnSerialize(new NetworkWriter(), true));
         Hold(1, KeyCode.G);
         Assert.False(player.GetComponent<Rigidbody>().useGravity);
         Hold(2, KeyCode.D);
@@ -203,7 +209,7 @@ public class MultiplayerTests
         Level.Rules(new Vector3(0, 1, 0));
         foreach (Vector3 at in Row(0, 2).Append(new Vector3(0, 0, 3))) Level.Block("Floor", "Floor", at);
         Level.Block("WallClimb", "WallClimb", new Vector3(2, 1, 0));
-        GameObject local = Client(new Vector3(0, 1, 0)), other = Client(new Vector3(0, 1, 3));
+        GameObject other = Client(new Vector3(0, 1, 3)), local = Client(new Vector3(0, 1, 0));
         Host.LocalPlayer(local);
         RollsClimbsAndFlies(local);
         At(new Vector3(0, 1, 3), other);

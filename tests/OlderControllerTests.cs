@@ -176,13 +176,13 @@ public class OlderControllerTests
     public void AServerCubesCopyGlidesToEachSyncedPositionAndIgnoresTheKeys()
     {
         World("Level1");
-        GameObject cube = ServerScene();
-        GameObject copy = Level.Make("Copy", position: new Vector3(0, 1, 0));
-        copy.AddComponent<NetworkView>();
-        copy.AddComponent<ServerScript>();
+        GameObject copy = Server(new Vector3(0, 1, 0));
         Host.Remote(copy);
+        GameObject cube = ServerScene();
         Host.Sync(cube, copy);
-        Hold(14, KeyCode.S);
+        Hold(6, KeyCode.S);
+        Assert.True(Tipped(cube) && !Tipped(copy));
+        Hold(8, KeyCode.S);
         At(new Vector3(0, 1, 0), copy);
         Host.Sync(cube, copy);
         Hold(7);

@@ -33,10 +33,15 @@ static class Play
     public static void At(Vector3 expected, GameObject go) =>
         Assert.True(go.transform.position == expected, $"{go.name} at {go.transform.position}, expected {expected}");
 
-    /// <summary>From (0, 1, 0), with a WallClimb at (2, 1, 0): rolls one cell, climbs onto it, then flies two up in god mode.</summary>
+    /// <summary>Whether the cube's own skin is tipped over, as in a roll.</summary>
+    public static bool Tipped(GameObject cube) => Math.Abs(cube.transform.FindChild("PlayerSkin").localRotation.w) < 0.99f;
+
+    /// <summary>From (0, 1, 0), with a WallClimb at (2, 1, 0): rolls one cell tipping its own skin, climbs onto it, then flies two up in god mode.</summary>
     public static void RollsClimbsAndFlies(GameObject cube)
     {
-        Hold(14, KeyCode.S);
+        Hold(6, KeyCode.S);
+        Assert.True(Tipped(cube));
+        Hold(8, KeyCode.S);
         At(new Vector3(1, 1, 0), cube);
         Hold(23, KeyCode.S);
         At(new Vector3(2, 2, 0), cube);
