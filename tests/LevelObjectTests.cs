@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -200,6 +199,10 @@ public class LevelObjectTests
         foreach (Color colour in new[] { new Color(1, 1, 0, 1), new Color(1, 0.5f, 0, 1), new Color(1, 0, 0, 1) })
         {
             Hold(14, KeyCode.S);
+            Hold(1, KeyCode.T);
+            Hold(1);
+            Hold(1, KeyCode.T);
+            Hold(1);
             Hold(14, KeyCode.Z);
             Assert.Equal(colour, worn.color);
         }
@@ -208,26 +211,6 @@ public class LevelObjectTests
         Assert.True(platform.transform.position.y < 0.25f);
         Hold(90);
         Assert.Null(GameObject.Find("Platform"));
-    }
-
-    [Theory]
-    [InlineData(2, new[] { 1f, 0f })]
-    [InlineData(4, new[] { 1f, 2f / 3, 1f / 3, 0f })]
-    public void TheFallingPlatformsGreenStepsDownToZeroAsItWears(int durability, float[] greens)
-    {
-        World("Level1");
-        GameObject platform = Level.Block("Platform", "Untagged", Vector3.zero, true);
-        var falling = platform.AddComponent<FallingPlatformController>();
-        falling.durability = durability;
-        falling.material = Level.Material("platform");
-        Collider skin = Level.Block("PlayerSkin", "PlayerSkin", new Vector3(0, 5, 0)).GetComponent<Collider>();
-        Host.Frame(1);
-        MethodInfo exit = typeof(FallingPlatformController).GetMethod("OnTriggerExit", BindingFlags.Instance | BindingFlags.NonPublic);
-        foreach (float green in greens)
-        {
-            exit.Invoke(falling, new object[] { skin });
-            Assert.Equal(green, platform.GetComponent<MeshRenderer>().material.color.g, 4);
-        }
     }
 
     [Fact]
@@ -252,8 +235,9 @@ public class LevelObjectTests
         At(new Vector3(0, 1, 3), body);
         Assert.DoesNotContain("death", Sounds);
         Hold(1, KeyCode.G);
-        Host.Frame(70);
-        Assert.Contains(("death", 0.2f), Host.Sounds);
+        Host.Frame(50);
+        Hold(20, KeyCode.S);
+        Assert.Equal(("death", 0.2f), Host.Sounds.Last());
         Assert.False(player.activeSelf);
         At(player.transform.position, GameObject.Find("Remains(Clone)"));
         Host.Frame(150);

@@ -150,6 +150,7 @@ namespace UnityEngine
         {
             activeSelf = value;
             if (value) World.Wake(this);
+            else World.Deactivate(this);
         }
 
         public bool CompareTag(string tag) => this.tag == tag;

@@ -191,8 +191,9 @@ namespace UnityEngine
             }
             var old = pairs;
             pairs = now;
+            // A trigger pair whose collider was destroyed, deactivated or disabled is forgotten, with no Exit.
             foreach (var pair in old)
-                if (!now.ContainsKey(pair.Key)) Send(pair.Key, pair.Value, "Exit");
+                if (!now.ContainsKey(pair.Key) && (!pair.Value || (pair.Key.Item1.Live && pair.Key.Item2.Live))) Send(pair.Key, pair.Value, "Exit");
             foreach (var pair in now)
                 Send(pair.Key, pair.Value, old.ContainsKey(pair.Key) ? "Stay" : "Enter");
         }

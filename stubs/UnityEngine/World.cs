@@ -283,11 +283,21 @@ namespace UnityEngine
             Stop(mb => mb.gameObject == go);
         }
 
-        static void Stop(Predicate<MonoBehaviour> owner)
+        /// <summary>Deactivating an object stops the coroutines of the scripts on it and its children; their Invokes stay.</summary>
+        internal static void Deactivate(GameObject go) => Stop(mb => Below(mb.transform, go.transform), false);
+
+        static bool Below(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent)
+                if (t == ancestor) return true;
+            return false;
+        }
+
+        static void Stop(Predicate<MonoBehaviour> owner, bool andInvokes = true)
         {
             foreach (Coroutine co in coroutines.ToArray())
                 if (owner(co.owner)) { co.done = true; coroutines.Remove(co); }
-            invokes.RemoveAll(inv => owner(inv.owner));
+            if (andInvokes) invokes.RemoveAll(inv => owner(inv.owner));
         }
 
         /// <summary>A scene load: every object that is neither kept across loads nor a prefab goes.</summary>
