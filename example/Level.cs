@@ -71,14 +71,17 @@ public static class Level
         return rules;
     }
 
-    /// <summary>The cube's body, named and tagged Player: its skin, its core and six detectors one cell away.</summary>
+    /// <summary>
+    /// The cube's body, named and tagged Player: its skin (a trigger, so that god mode, which makes
+    /// only the body's own collider a trigger, passes through geometry), its core and six detectors one cell away.
+    /// </summary>
     public static GameObject Body(Vector3 position)
     {
         GameObject player = Make("Player", "Player", position);
         player.AddComponent<Rigidbody>();
         player.AddComponent<BoxCollider>();
         player.AddComponent<MeshRenderer>();
-        Block("PlayerSkin", "PlayerSkin", position, parent: player.transform);
+        Block("PlayerSkin", "PlayerSkin", position, true, player.transform);
         GameObject core = Make("PlayerCore", position: position, parent: player.transform);
         core.AddComponent<Rigidbody>().useGravity = false;
         core.AddComponent<BoxCollider>();

@@ -165,10 +165,10 @@ public class LevelObjectTests
     }
 
     [Fact]
-    public void TheElevatorSwapsBetweenItsPositionsEveryResetTime()
+    public void TheElevatorSwapsBetweenItsPositionsEveryResetTimeCarryingTheCube()
     {
-        World("Level1");
-        GameObject lift = Level.Make("Elevator");
+        GameObject player = Cube("Level1", new Vector3(0, 1, 0));
+        GameObject lift = Level.Block("Elevator", "Floor", Vector3.zero);
         ElevatorController elevator = lift.AddComponent<ElevatorController>();
         elevator.movingplatform = lift.transform;
         elevator.position1 = Level.Make("Position1").transform;
@@ -178,8 +178,10 @@ public class LevelObjectTests
         elevator.currentstate = "";
         Host.Frame(70);
         At(new Vector3(0, 3, 0), lift);
+        At(new Vector3(0, 4, 0), player);
         Host.Frame(120);
         At(Vector3.zero, lift);
+        At(new Vector3(0, 1, 0), player);
         Host.Frame(120);
         At(new Vector3(0, 3, 0), lift);
     }

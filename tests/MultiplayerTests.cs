@@ -190,6 +190,8 @@ public class MultiplayerTests
         Level.Block("Enemy", "EnemyBody", player.transform.position, true);
         Hold(1);
         At(Vector3.zero, player);
+        Hold(1);
+        At(new Vector3(0, 0.5f, 0), player);
     }
 
     /// <summary>A cube driven by ClientScript, with its own AudioController.</summary>

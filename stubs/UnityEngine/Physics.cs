@@ -122,16 +122,50 @@ namespace UnityEngine
             return touching <= 1;
         }
 
-        /// <summary>One physics step: gravity and velocity for each body, then trigger and contact messages.</summary>
+        /// <summary>One physics step: each body pushed out of solids, then gravity and velocity; then trigger and contact messages.</summary>
         internal static void Step()
         {
             List<Collider> colliders = Colliders();
             foreach (GameObject go in new List<GameObject>(World.objects))
             {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
-                if (rb != null && go.InScene) Move(rb, colliders, Time.deltaTime);
+                if (rb == null || !go.InScene) continue;
+                PushOut(rb, colliders);
+                Move(rb, colliders, Time.deltaTime);
             }
             Messages(colliders);
+        }
+
+        /// <summary>
+        /// A solid collider without a Rigidbody that overlaps one of the body's solid colliders (it moved
+        /// into the body, or the body was placed inside it) pushes the body out along the axis of least
+        /// overlap, that axis' velocity set to 0; never a body that is its own child.
+        /// </summary>
+        static void PushOut(Rigidbody rb, List<Collider> colliders)
+        {
+            foreach (Collider own in colliders)
+            {
+                if (own.isTrigger || own.body != rb) continue;
+                foreach (Collider other in colliders)
+                {
+                    if (other.isTrigger || other.body != null || rb.transform.Below(other.transform)) continue;
+                    Bounds a = own.bounds, b = other.bounds;
+                    if (!Overlap(a.min, a.max, b.min, b.max, Epsilon)) continue;
+                    Vector3 shortest = Vector3.zero, push = Vector3.zero;
+                    int least = 0;
+                    for (int axis = 0; axis < 3; axis++)
+                    {
+                        float up = b.max[axis] - a.min[axis], down = b.min[axis] - a.max[axis];
+                        shortest[axis] = up < -down ? up : down;
+                        if (Math.Abs(shortest[axis]) < Math.Abs(shortest[least])) least = axis;
+                    }
+                    push[least] = shortest[least];
+                    rb.transform.position += push;
+                    Vector3 velocity = rb.velocity;
+                    velocity[least] = 0;
+                    rb.velocity = velocity;
+                }
+            }
         }
 
         /// <summary>Falls with gravity, then moves one axis at a time, stopping flush against a solid collider ahead.</summary>

@@ -77,6 +77,14 @@ namespace UnityEngine
         /// <summary>A direct child with that name, or null.</summary>
         public Transform FindChild(string name) => children.Find(c => c.name == name);
 
+        /// <summary>This transform is the ancestor given or lies under it.</summary>
+        internal bool Below(Transform ancestor)
+        {
+            for (Transform t = this; t != null; t = t.parent)
+                if (t == ancestor) return true;
+            return false;
+        }
+
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
 }

@@ -284,14 +284,7 @@ namespace UnityEngine
         }
 
         /// <summary>Deactivating an object stops the coroutines of the scripts on it and its children; their Invokes stay.</summary>
-        internal static void Deactivate(GameObject go) => Stop(mb => Below(mb.transform, go.transform), false);
-
-        static bool Below(Transform t, Transform ancestor)
-        {
-            for (; t != null; t = t.parent)
-                if (t == ancestor) return true;
-            return false;
-        }
+        internal static void Deactivate(GameObject go) => Stop(mb => mb.transform.Below(go.transform), false);
 
         static void Stop(Predicate<MonoBehaviour> owner, bool andInvokes = true)
         {
