@@ -209,8 +209,6 @@ namespace UnityEngine
             }
             return q.Normalized();
         }
-
-        public override string ToString() => $"({x:0.00000}, {y:0.00000}, {z:0.00000}, {w:0.00000})";
     }
 
     public static class Mathf
@@ -252,6 +250,5 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider.transform;
-        public float distance { get; internal set; }
     }
 }

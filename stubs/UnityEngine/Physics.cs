@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Ignore }
 
     public class Collider : Component
     {
@@ -65,7 +65,7 @@ namespace UnityEngine
                     if (other.body == this || (other.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)) continue;
                     Bounds b = other.bounds;
                     if (Physics.Overlap(min, max, b.min, b.max, 0f))
-                        hits.Add(new RaycastHit { collider = other, distance = Vector3.Distance(start.center, b.center) });
+                        hits.Add(new RaycastHit { collider = other });
                 }
             }
             return hits.ToArray();
@@ -274,7 +274,7 @@ namespace UnityEngine
                 if (hit && near < best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { collider = c, distance = near };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return best < float.MaxValue;

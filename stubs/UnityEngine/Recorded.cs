@@ -28,7 +28,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
-        public int positionCount => points.Length;
         public void SetPosition(int index, Vector3 position) => points[index] = position;
         public void SetPositions(Vector3[] positions) => points = (Vector3[])positions.Clone();
         public Vector3 GetPosition(int index) => points[index];
