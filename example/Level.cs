@@ -34,8 +34,9 @@ public static class Level
 
     /// <summary>
     /// What every level needs: the save (first, so that it has read its file when the rules
-    /// start; made only while none exists, since it is kept across loads), the rules (TransitionController, LevelRulesController, GravityController,
-    /// PlayerShapeController, in that order), audio, camera, particles and the transition canvas.
+    /// start; made only while none exists, since it is kept across loads), the rules
+    /// (TransitionController, LevelRulesController, GravityController, PlayerShapeController, in
+    /// that order), audio, camera, particles and the transition canvas.
     /// The camera starts six cells up and along +x and +z from the player and, with follow, follows it.
     /// </summary>
     public static GameObject Rules(Vector3 playerStart, bool follow = true)
@@ -73,7 +74,8 @@ public static class Level
 
     /// <summary>
     /// The cube's body, named and tagged Player: its skin (a trigger, so that god mode, which makes
-    /// only the body's own collider a trigger, passes through geometry), its core and six detectors one cell away.
+    /// only the body's own collider a trigger, passes through geometry), its core and six
+    /// detectors one cell away.
     /// </summary>
     public static GameObject Body(Vector3 position)
     {
