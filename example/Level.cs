@@ -74,8 +74,8 @@ public static class Level
 
     /// <summary>
     /// The cube's body, named and tagged Player: its skin (a trigger, so that god mode, which makes
-    /// only the body's own collider a trigger, passes through geometry), its core and six
-    /// detectors one cell away.
+    /// only the body's own collider a trigger, passes through geometry), its kinematic core, which
+    /// blink sweeps, and six detectors one cell away.
     /// </summary>
     public static GameObject Body(Vector3 position)
     {
@@ -85,7 +85,7 @@ public static class Level
         player.AddComponent<MeshRenderer>();
         Block("PlayerSkin", "PlayerSkin", position, true, player.transform);
         GameObject core = Make("PlayerCore", position: position, parent: player.transform);
-        core.AddComponent<Rigidbody>().useGravity = false;
+        core.AddComponent<Rigidbody>().isKinematic = true;
         core.AddComponent<BoxCollider>();
         GameObject detectors = Make("Detectors", position: position, parent: player.transform);
         detectors.AddComponent<DetectorController>();
@@ -119,7 +119,7 @@ public static class Level
         sensor.AddComponent<T>();
     }
 
-    /// <summary>The sphere player, also named Player, for the shape change.</summary>
+    /// <summary>The sphere player, also named Player, for the shape change; its skin is a trigger, as the cube's is.</summary>
     public static GameObject Sphere()
     {
         GameObject player = Make("Player", "Player");
@@ -130,7 +130,7 @@ public static class Level
         player.AddComponent<KeyController>();
         player.AddComponent<DeathController>().remains = Prefab(Make("Remains"));
         GameObject skin = Make("PlayerSkin", "PlayerSkin", parent: player.transform);
-        skin.AddComponent<SphereCollider>();
+        skin.AddComponent<SphereCollider>().isTrigger = true;
         return player;
     }
 

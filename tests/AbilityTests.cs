@@ -44,6 +44,18 @@ public class AbilityTests
         Assert.Same(sphere, Shapes.Player);
         At(new Vector3(0, 1, 0), sphere);
         Assert.Equal(KeyCode.Q, controller.moveXP);
+        Level.Block("Wall", "Wall", new Vector3(-1, 1, 0));
+        Hold(1, KeyCode.G);
+        for (int x = -1; x >= -3; x--)
+        {
+            Hold(1, controller.moveXN);
+            Hold(1);
+            At(new Vector3(x, 1, 0), sphere);
+        }
+        Hold(3, controller.moveXP);
+        Hold(1, KeyCode.G);
+        Hold(1);
+        At(new Vector3(0, 1, 0), sphere);
         Rigidbody rb = sphere.GetComponent<Rigidbody>();
         Hold(3, KeyCode.Q);
         Assert.Equal(3f, rb.velocity.x, 3);

@@ -95,6 +95,7 @@ public class MovementTests
         Hold(2, KeyCode.Space);
         Hold(1, KeyCode.LeftShift);
         At(new Vector3(3, 2, 0), player);
+        At(new Vector3(3, 2, 0), player.transform.FindChild("PlayerCore").gameObject);
         Hold(1, KeyCode.G);
         Assert.True(player.GetComponent<Rigidbody>().useGravity);
         Assert.False(player.GetComponent<Collider>().isTrigger);

@@ -41,6 +41,7 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public bool freezeRotation { get; set; }
 
@@ -122,14 +123,14 @@ namespace UnityEngine
             return touching <= 1;
         }
 
-        /// <summary>One physics step: each body pushed out of solids, then gravity and velocity; then trigger and contact messages.</summary>
+        /// <summary>One physics step: each body but a kinematic one pushed out of solids, then gravity and velocity; then trigger and contact messages.</summary>
         internal static void Step()
         {
             List<Collider> colliders = Colliders();
             foreach (GameObject go in new List<GameObject>(World.objects))
             {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
-                if (rb == null || !go.InScene) continue;
+                if (rb == null || rb.isKinematic || !go.InScene) continue;
                 PushOut(rb, colliders);
                 Move(rb, colliders, Time.deltaTime);
             }
