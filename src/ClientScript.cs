@@ -81,7 +81,7 @@ public class ClientScript : NetworkBehaviour {
         bool ZP = Input.GetKey(moveZP) && !(Input.GetKey(moveZN) || Input.GetKey(moveXN) || Input.GetKey(moveXP));
 
         if(god_mode){
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
             TryGodMoving(XN, XP, ZN, ZP, Sprint);
         }
         else{
@@ -110,8 +110,8 @@ public class ClientScript : NetworkBehaviour {
     }
 
     void ResetRotation(){
-        transform.rotation = new Quaternion(0, 0, 0, 0);
-        skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
+        skin.transform.localRotation = Quaternion.identity;
     }
 
     void UpdateVariables(){
@@ -218,7 +218,7 @@ public class ClientScript : NetworkBehaviour {
 
         // Movement animation
         skin.transform.localPosition = Vector3.zero;
-        skin.transform.localRotation = new Quaternion(0,0,0,0);
+        skin.transform.localRotation = Quaternion.identity;
         float pi = 3.1415927f;
         // The cube pivots on its bottom edge, √2/2 from its centre, as theta runs from 3π/4 to
         // π/4. The horizontal offset goes 0 → 1, and the skin rises by at most 0.207 at π/2.
@@ -236,7 +236,7 @@ public class ClientScript : NetworkBehaviour {
             currentTheta = 3*pi/4 + i*incrementor1;
             // Offsets when rolling : <nb position in array> * (Cos(<nb position in array> * <angle of one position>) * <distance between the two center of Rotation> + <distance to a surface>)
             transform.position = startPos + new Vector3(x * (0.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + 0.5f), 0, z * (0.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + 0.5f));
-            transform.rotation = new Quaternion(0,0,0,0);
+            transform.rotation = Quaternion.identity;
             skin.transform.localPosition = new Vector3(0, 0.5f * Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - 0.5f, 0);
             skin.transform.Rotate(z*incrementor2, 0, -x*incrementor2);
 
@@ -246,7 +246,7 @@ public class ClientScript : NetworkBehaviour {
         transform.position = startPos + new Vector3(x, 0, z);
 
         skin.transform.localPosition = Vector3.zero;
-        skin.transform.localRotation = new Quaternion(0,0,0,0);
+        skin.transform.localRotation = Quaternion.identity;
 
         yield return null;
 
@@ -285,26 +285,26 @@ public class ClientScript : NetworkBehaviour {
                 i++;
                 skin.transform.localRotation = Quaternion.Euler(7.5f * i* axisRotX, 0, 7.5f * i * axisRotZ);
                 transform.position = start + new Vector3(listValuesXZ[i] * axisPosX, listValuesY[i], listValuesXZ[i] * axisPosZ);
-                transform.rotation = new Quaternion(0,0,0,0);
+                transform.rotation = Quaternion.identity;
             }
             else{
                 i--;
                 skin.transform.localRotation = Quaternion.Euler(7.5f * i * axisRotX, 0, 7.5f * i * axisRotZ);
                 transform.position = start + new Vector3(listValuesXZ[i] * axisPosX, listValuesY[i], listValuesXZ[i] * axisPosZ);
-                transform.rotation = new Quaternion(0,0,0,0);
+                transform.rotation = Quaternion.identity;
             }
 
             // i moves by exactly one per frame, so it always lands on 0 or 24 and never leaves the
             // table bounds.
             if(i == 0){
-                skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
-                transform.rotation = new Quaternion(0,0,0,0);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start;
                 keep_climbing = false;
             }
             else if(i == listValuesXZ.Length - 1){
-                skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
-                transform.rotation = new Quaternion(0,0,0,0);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start + new Vector3(axisPosX, 1, axisPosZ);
                 keep_climbing = false;
             }

@@ -13,7 +13,7 @@ public class EndOfMapControllerMulti : MonoBehaviour {
 	/// </summary>
 	private void OnCollisionEnter(Collision other) {
 	    if(other.gameObject.tag == "Player"){
-	        other.transform.rotation = new Quaternion(0,0,0,0);
+	        other.transform.rotation = Quaternion.identity;
 	        other.transform.position = new Vector3(0,1,0);
 	    }    
     }

@@ -166,7 +166,7 @@ public class HologramTutoController : MonoBehaviour
             transform.localRotation = Quaternion.Euler(g * 7.5f * i * axisRotX, 0, g * 7.5f * i * axisRotZ);
             if (i == listValuesXZ.Length - 1)
             {
-                transform.localRotation = new Quaternion(0, 0, 0, 0);
+                transform.localRotation = Quaternion.identity;
                 transform.position = start + deltaWallPos + new Vector3(axisPosX, g, axisPosZ);
                 keep_climbing = false;
 
@@ -194,7 +194,7 @@ public class HologramTutoController : MonoBehaviour
             transform.localRotation = Quaternion.Euler(g * 7.5f * i * axisRotX, 0, g * 7.5f * i * axisRotZ);
             if (i == listValuesXZ.Length - 1)
             {
-                transform.localRotation = new Quaternion(0, 0, 0, 0);
+                transform.localRotation = Quaternion.identity;
                 transform.position = start + new Vector3(axisPosX, g, axisPosZ);
                 keep_climbing = false;
 

@@ -191,7 +191,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 		bool reset = Input.GetKey (KeyCode.R);
 		if (reset & ismoving == false)
 		{
-			transform.rotation = new Quaternion(0, 0, 0, 0);
+			transform.rotation = Quaternion.identity;
 			transform.position = new Vector3 (0, 0.52f, 0);
 		}
 	}
@@ -353,7 +353,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 			// The rounded yPos is not used. Only x and z snap to the grid.
 			transform.position = new Vector3 (xPos, transform.position.y, zPos);
 			
-			transform.rotation = new Quaternion(0, 0, 0, 0);
+			transform.rotation = Quaternion.identity;
 		}
 		
 		if (ismoving == false && isfalling == false && isclimbing == false){
@@ -368,7 +368,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 			
 			transform.position = new Vector3 (xPos, transform.position.y, zPos);
 			
-			transform.rotation = new Quaternion(0, 0, 0, 0);
+			transform.rotation = Quaternion.identity;
 			
 		}
 		
@@ -395,7 +395,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 		float ypos = transform.position.y;
 		float zpos = transform.position.z;
 		
-		transform.rotation = new Quaternion (0, 0, 0, 0);
+		transform.rotation = Quaternion.identity;
 
 		if (sprint == true)
 				{
@@ -419,7 +419,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 					transform.Rotate (15 * z, 0, -15 * x);
 					transform.position = new Vector3(transform.position.x + (0.165f * x), transform.position.y - 0.12f, transform.position.z + (0.165f * z));
 					yield return new WaitForSeconds (sprintspeed);
-					transform.rotation = new Quaternion (0, 0, 0, 0);
+					transform.rotation = Quaternion.identity;
 					transform.position = new Vector3 (xpos + x, ypos, zpos + z);
 					yield return new WaitForSeconds (sprintspeed);
 				}
@@ -461,7 +461,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 					transform.Rotate (7.5f * z, 0, -7.5f * x);
 					transform.position = new Vector3(transform.position.x + (0.083f * x), transform.position.y - 0.06f, transform.position.z + (0.083f * z));
 					yield return new WaitForSeconds (normalspeed);
-					transform.rotation = new Quaternion (0, 0, 0, 0);
+					transform.rotation = Quaternion.identity;
 					transform.position = new Vector3 (xpos + (1.010f * x), ypos, zpos + (1.01f * z));
 					yield return new WaitForSeconds (normalspeed);
 				}
@@ -592,12 +592,12 @@ public class MultiPlayerMovement : NetworkBehaviour {
 				
 				if (i == 0)
 				{
-					transform.rotation = new Quaternion(0, 0, 0, 0);
+					transform.rotation = Quaternion.identity;
 					transform.position = new Vector3(startX, startY, startZ);
 					keep_climbing = false;
 				} else if (i == listValuesXZ.Length - 1)
 				{
-					transform.rotation = new Quaternion(0, 0, 0, 0);
+					transform.rotation = Quaternion.identity;
 					transform.position = new Vector3(startX + axisPosX, startY + 1, startZ + axisPosZ);
 					keep_climbing = false;
 				}

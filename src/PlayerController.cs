@@ -55,7 +55,7 @@ public class PlayerController : PlayerControllerBase {
         bool ZN = Input.GetKey(moveZN) && !Input.GetKey(moveZP) && !Input.GetKey(moveXN) && !Input.GetKey(moveXP);
         bool ZP = Input.GetKey(moveZP) && !Input.GetKey(moveZN) && !Input.GetKey(moveXN) && !Input.GetKey(moveXP);
         if (god_mode) {
-            transform.rotation = new Quaternion(0,0,0,0);
+            transform.rotation = Quaternion.identity;
             TryGodMoving(XN, XP, ZN, ZP, Sprint);
         } else {
             // Between moves, rotation and the X and Z position are snapped back (position only
@@ -95,11 +95,11 @@ public class PlayerController : PlayerControllerBase {
     /// </summary>
     void ResetRotation() {
         if (gravityController.gravityType == GravityController.GravityType.Normal) {
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
         } else if (gravityController.gravityType == GravityController.GravityType.Inverted) {
             transform.rotation = new Quaternion(1, 0, 0, 0);
         }
-        skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        skin.transform.localRotation = Quaternion.identity;
     }
 
     void UpdateVariables() {
@@ -205,7 +205,7 @@ public class PlayerController : PlayerControllerBase {
             currentTheta = 3 * pi / 4 + i * incrementor1;
             deltaFloorPos = floor.transform.position - startFloorPos;
             transform.position = startPos + deltaFloorPos + new Vector3(x * (0.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + 0.5f), 0, z * (0.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + 0.5f));
-            transform.rotation = new Quaternion(0,0,0,0);
+            transform.rotation = Quaternion.identity;
             skin.transform.localPosition = new Vector3(0, offsetGravity * (0.5f * Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - 0.5f), 0);
             skin.transform.Rotate(offsetGravity * z * incrementor2, 0, offsetGravity * -x * incrementor2);
             yield return null;
@@ -318,18 +318,18 @@ public class PlayerController : PlayerControllerBase {
                 }
             }
             transform.position = start + deltaWallPos + new Vector3(listValuesXZ[i] * axisPosX, offsetGravity * listValuesY[i], listValuesXZ[i] * axisPosZ);
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
             // At 7.5 degrees per step, the last step (24) is a half turn.
             skin.transform.localRotation = Quaternion.Euler(offsetGravity * 7.5f * i * axisRotX, 0, offsetGravity * 7.5f * i * axisRotZ);
 
             if (i == 0) {
-                skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
-                transform.rotation = new Quaternion(0, 0, 0, 0);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start + deltaWallPos;
                 keep_climbing = false;
             } else if (i == listValuesXZ.Length - 1) {
-                skin.transform.localRotation = new Quaternion(0, 0, 0, 0);
-                transform.rotation = new Quaternion(0, 0, 0, 0);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 // Lands one unit across and offsetGravity units vertically from the start, plus
                 // any wall movement.
                 transform.position = start + deltaWallPos + new Vector3(axisPosX, offsetGravity, axisPosZ);

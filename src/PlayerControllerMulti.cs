@@ -88,9 +88,8 @@ public class PlayerControllerMulti : PlayerControllerBase {
 
 
         if (god_mode) {
-            // An all-zero quaternion is used as "no rotation" throughout; Unity treats it like
-            // identity for assignment here.
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            // Quaternion.identity is used as "no rotation" throughout.
+            transform.rotation = Quaternion.identity;
             TryGodMoving(XN, XP, ZN, ZP, Sprint);
         }
 
@@ -131,14 +130,14 @@ public class PlayerControllerMulti : PlayerControllerBase {
 
     void ResetRotation() {
         if (gravityController.gravityType == GravityController.GravityType.Normal) {
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
         } else if(gravityController.gravityType == GravityController.GravityType.Inverted) {
             // Inverted gravity flips the body 180 degrees about X so the player stands on the
             // ceiling.
             transform.rotation = new Quaternion(1f, 0f, 0f, 0f);
         } else {
         }
-        skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        skin.transform.localRotation = Quaternion.identity;
     }
 
     void UpdateVariables() {
@@ -240,7 +239,7 @@ public class PlayerControllerMulti : PlayerControllerBase {
             n++;
             currentTheta = 3f * pi / 4f + n * incrementor1;
             transform.position = startPos + new Vector3(x * ((0.5f * Mathf.Sqrt(2f)) * Mathf.Cos(currentTheta) + 0.5f), 0f, z * ((0.5f * Mathf.Sqrt(2f)) * Mathf.Cos(currentTheta) + 0.5f));
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
             // Skin height follows the arc 0.707*sin(theta)-0.5, which is 0 at both ends and peaks
             // at about 0.207 mid-roll.
             skin.transform.localPosition = new Vector3(0f, GravityCorrection * ((0.5f * Mathf.Sqrt(2f)) * Mathf.Sin(currentTheta) - 0.5f), 0f);
@@ -309,19 +308,19 @@ public class PlayerControllerMulti : PlayerControllerBase {
             } 
 
             transform.position = start + deltaWallPos + new Vector3(listValuesXZ[i] * axisPosX, GravityCorrection * listValuesY[i], listValuesXZ[i] * axisPosZ);
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
             // 7.5 degrees per step, so the last index 24 gives 180 degrees; it is reset to zero
             // once done.
             skin.transform.localRotation = Quaternion.Euler(GravityCorrection * 7.5f * i * axisRotX, 0f, GravityCorrection * 7.5f * i * axisRotZ);
 
             if (i == 0) {
-                skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start + deltaWallPos;
                 keep_climbing = false;
             } else if (i == listValuesXZ.Length-1) {
-                skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start + deltaWallPos + new Vector3(axisPosX, GravityCorrection * 1f, axisPosZ);
                 keep_climbing = false;
             }

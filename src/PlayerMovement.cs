@@ -379,9 +379,9 @@ public class PlayerMovement : MonoBehaviour
             posY = Mathf.Round(posY);
             posZ = Mathf.Round(posZ);
             transform.position = new Vector3(posX, transform.position.y, posZ);
-            // An all-zero quaternion is used here as the reset rotation, the same as in Move and
+            // Quaternion.identity is used here as the reset rotation, the same as in Move and
             // Climb.
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
         }
         if (!ismoving && !isfalling && !isclimbing)
         {
@@ -390,7 +390,7 @@ public class PlayerMovement : MonoBehaviour
             x = Mathf.Round(x);
             z = Mathf.Round(z);
             transform.position = new Vector3(x, transform.position.y, z);
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
         }
     }
 
@@ -410,7 +410,7 @@ public class PlayerMovement : MonoBehaviour
     IEnumerator Move(int x, int z, bool sprint)
     {
         var startPos = transform.position;
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
 
         float pi = (float)Mathf.PI;
         // Worked numbers at 3π/4: cos gives -0.707, so x offset is 0.5*1.414*(-0.707)+0.5 = 0 and
@@ -445,7 +445,7 @@ public class PlayerMovement : MonoBehaviour
         // 1.01 overshoots the cell a little; the idle snap in UpdatePosition rounds it back to the
         // grid.
         transform.position = startPos + new Vector3(1.01f * x, 0, 1.01f * z);
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
 
         yield return new WaitForSeconds(moveSpeed);
         ismoving = false;
@@ -568,13 +568,13 @@ public class PlayerMovement : MonoBehaviour
             // Reaching 0 restores the start pose; reaching the last index lands on top of the
             // block.
             if (i == 0){
-                transform.rotation = new Quaternion(0, 0, 0, 0);
+                transform.rotation = Quaternion.identity;
                 transform.position = new Vector3(startX, startY, startZ);
                 keep_climbing = false;
             }
             else if (i == listValuesXZ.Length - 1)
             {
-                transform.rotation = new Quaternion(0, 0, 0, 0);
+                transform.rotation = Quaternion.identity;
                 transform.position = new Vector3(startX + axisPosX, startY + 1f, startZ + axisPosZ);
                 keep_climbing = false;
             }

@@ -37,8 +37,8 @@ public class PlayerRoll : MonoBehaviour {
 
     void ResetRotation()
     {
-        transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
-        skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        transform.rotation = Quaternion.identity;
+        skin.transform.localRotation = Quaternion.identity;
     }
 
     #region Roll
@@ -64,7 +64,7 @@ public class PlayerRoll : MonoBehaviour {
                     0, // y value
                      z * (0.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + 0.5f)); // z value
 
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
             skin.transform.localPosition = new Vector3(0,
                  dir * (0.5f * Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - 0.5f),
                  0);

@@ -62,7 +62,7 @@ public class PlayerSphereController : PlayerControllerBase {
         bool ZP = Input.GetKey(moveZP);
 
         if (god_mode) {
-            transform.rotation = new Quaternion(0,0,0,0);
+            transform.rotation = Quaternion.identity;
             TryGodMoving(XN, XP, ZN, ZP, Sprint);
         } else {
             // Gravity flip takes priority over shape change, and shape change over rolling.
@@ -85,7 +85,7 @@ public class PlayerSphereController : PlayerControllerBase {
 
     void ResetRotation() {
         if (gravityController.gravityType == GravityController.GravityType.Normal) {
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
         } else if(gravityController.gravityType == GravityController.GravityType.Inverted) {
             transform.rotation = new Quaternion(1, 0, 0, 0);
         }

@@ -86,7 +86,7 @@ public class ServerScript : MonoBehaviour {
 
         if (god_mode)
         {
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
             TryGodMoving(XN, XP, ZN, ZP, Sprint);
         }
         else
@@ -117,8 +117,8 @@ public class ServerScript : MonoBehaviour {
     }
 
     void ResetRotation() {
-        transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
-        skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        transform.rotation = Quaternion.identity;
+        skin.transform.localRotation = Quaternion.identity;
     }
 
 
@@ -235,7 +235,7 @@ public class ServerScript : MonoBehaviour {
 
         Vector3 startPos = transform.position;
         skin.transform.localPosition = Vector3.zero;
-        skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        skin.transform.localRotation = Quaternion.identity;
 
         float pi = (float)System.Math.PI;
         float currentTheta = 3f * pi / 4f;
@@ -251,7 +251,7 @@ public class ServerScript : MonoBehaviour {
         {
             currentTheta = 3f * pi / 4f + i * incrementor1;
             transform.position = startPos + new Vector3(x * ((0.5f * Mathf.Sqrt(2f)) * Mathf.Cos(currentTheta) + 0.5f), 0f, z * ((0.5f * Mathf.Sqrt(2f)) * Mathf.Cos(currentTheta) + 0.5f));
-            transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+            transform.rotation = Quaternion.identity;
             // Skin rises on an arc that is 0 at both ends, peaking near 0.207 mid-roll.
             skin.transform.localPosition = new Vector3(0f, (0.5f * Mathf.Sqrt(2f)) * Mathf.Sin(currentTheta) - 0.5f, 0f);
             skin.transform.Rotate(z * incrementor2, 0f, -x * incrementor2);
@@ -260,7 +260,7 @@ public class ServerScript : MonoBehaviour {
         transform.position = startPos + new Vector3(x, 0f, z);
 
         skin.transform.localPosition = Vector3.zero;
-        skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        skin.transform.localRotation = Quaternion.identity;
 
         // Waits a frame so the snapped final position lands before gravity turns back on.
         yield return null;
@@ -300,24 +300,24 @@ public class ServerScript : MonoBehaviour {
                 // 7.5 degrees per step gives 180 degrees at index 24, then cleared on completion.
                 skin.transform.localRotation = Quaternion.Euler(7.5f * i * axisRotX, 0f, 7.5f * i * axisRotZ);
                 transform.position = start + new Vector3(listValuesXZ[i] * axisPosX, listValuesY[i], listValuesXZ[i] * axisPosZ);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                transform.rotation = Quaternion.identity;
             }
             else {
                 i--;
                 skin.transform.localRotation = Quaternion.Euler(7.5f * i * axisRotX, 0f, 7.5f * i * axisRotZ);
                 transform.position = start + new Vector3(listValuesXZ[i] * axisPosX, listValuesY[i], listValuesXZ[i] * axisPosZ);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                transform.rotation = Quaternion.identity;
             }
 
             if (i == 0) {
-                skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start;
                 keep_climbing = false;
             } else if (i == listValuesXZ.Length-1)
             {
-                skin.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-                transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                skin.transform.localRotation = Quaternion.identity;
+                transform.rotation = Quaternion.identity;
                 transform.position = start + new Vector3(axisPosX, 1f, axisPosZ);
                 keep_climbing = false;
             }
