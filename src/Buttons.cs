@@ -67,10 +67,17 @@ public class Buttons : MonoBehaviour {
                 multiPlayer.GetComponent<Hover>().aimedAt = true;
                 cubeMP1.GetComponent<CubeRotate>().rotate = true;
                 cubeMP2.GetComponent<CubeRotate>().rotate = true;
+                // Flags left set by an earlier hover over a button that the clicks check first
+                // are cleared, so a click here loads the multiplayer menu.
+                tutorial.GetComponent<TutorialHover>().aimedAt = false;
+                singlePlayer.GetComponent<Hover>().aimedAt = false;
             }
             else if (objectHit == exit || objectHit == exit.GetComponent<Hover>().up || objectHit == exit.GetComponent<Hover>().down)
             {
                 exit.GetComponent<Hover>().aimedAt = true;
+                tutorial.GetComponent<TutorialHover>().aimedAt = false;
+                singlePlayer.GetComponent<Hover>().aimedAt = false;
+                multiPlayer.GetComponent<Hover>().aimedAt = false;
             }
             else
             {

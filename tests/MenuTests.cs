@@ -71,6 +71,19 @@ public class MenuTests
         Assert.True(tutorial.position.x > tutorialX);
     }
 
+    /// <summary>
+    /// Points for a frame each at Single player, empty space, Tutorial, empty space, then at (x, y):
+    /// the flags that the earlier hovers leave set must not win the click there.
+    /// </summary>
+    static void HoverOthersThen(float x, float y)
+    {
+        foreach (Vector3 pointer in new[] { Pixel(0, 0), Pixel(8, 5), Pixel(3, 0), Pixel(8, 5), Pixel(x, y) })
+        {
+            Host.Mouse(pointer);
+            Host.Frame(1);
+        }
+    }
+
     [Theory]
     [InlineData(3, 0, "Tutorial")]
     [InlineData(0, 0, "SinglePlayerMenu")]
@@ -79,8 +92,7 @@ public class MenuTests
     {
         Menu();
         Host.Frame(9);
-        Host.Mouse(Pixel(x, y));
-        Host.Frame(1);
+        HoverOthersThen(x, y);
         Host.Mouse(Pixel(x, y), click: true);
         Host.Frame(2);
         Assert.True(GameObject.FindWithTag("LevelRules").GetComponent<LevelRulesController>().doingTransition);
@@ -98,8 +110,7 @@ public class MenuTests
         Assert.Equal(0.3f, logo.localScale.x, 3);
         Host.Frame(30);
         Assert.Equal(1f, logo.localScale.x, 3);
-        Host.Mouse(Pixel(0, -4));
-        Host.Frame(1);
+        HoverOthersThen(0, -4);
         Host.Mouse(Pixel(0, -4), click: true);
         Assert.False(Host.Frame(2));
     }
