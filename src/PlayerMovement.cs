@@ -225,6 +225,7 @@ public class PlayerMovement : MonoBehaviour
                 ismoving = true;
                 yStart = transform.position.y;
                 StartCoroutine(Jump(0.03F, 0.2f));
+                return;
             }
             bool sprint = Input.GetKey(KeyCode.LeftShift);
             // A direction counts only when its key is the sole one of the four held, so diagonals

@@ -78,7 +78,7 @@ public class OlderControllerTests
     public void SpaceJumpsAndHopsAlongAHeldKeyAndGravityBringsItDown()
     {
         GameObject player = Mover(new Vector3(0, 1, 0), Row(0, 1));
-        Hold(1, KeyCode.Space);
+        Hold(1, KeyCode.Space, KeyCode.D);
         float top = 0;
         for (int i = 0; i < 17; i++)
         {
