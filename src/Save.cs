@@ -47,6 +47,12 @@ public class Save : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        // The copy that a return to this scene brings goes, so only the kept one saves on quit.
+        if (FindObjectsOfType<Save>().Length > 1)
+        {
+            Destroy(gameObject);
+            return;
+        }
         // Survives scene changes so the progress flags set in one level are still there when the
         // next scene loads.
         DontDestroyOnLoad(gameObject);

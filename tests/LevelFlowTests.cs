@@ -82,6 +82,7 @@ public class LevelFlowTests
         World("Level1");
         File.WriteAllText(SaveFile, "{\"level2\":true,\"level12\":true}");
         Save save = Level.Make("SaveController").AddComponent<Save>();
+        SceneManager.sceneLoaded += (s, m) => { if (s.name == "Level1") Level.Make("SaveController").AddComponent<Save>(); };
         Host.Frame(1);
         Assert.True(save.level2 && save.level12 && !save.level1);
         save.level5 = true;
@@ -89,6 +90,9 @@ public class LevelFlowTests
         Host.Frame(1);
         Assert.Equal("Level3", Scene);
         Assert.Same(save, Save);
+        SceneManager.LoadScene("Level1");
+        Host.Frame(2);
+        Assert.Single(Object.FindObjectsOfType<Save>());
         Application.Quit();
         string json = File.ReadAllText(SaveFile);
         Assert.Equal(12, json.Split(':').Length - 1);

@@ -103,6 +103,17 @@ namespace UnityEngine
             return value;
         }
 
+        /// <summary>Every live component of type T on the active objects of the scene and those kept across loads.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (GameObject go in World.objects)
+                if (go.InScene)
+                    foreach (Component c in go.components)
+                        if (c is T t && !c.destroyed) found.Add(t);
+            return found.ToArray();
+        }
+
         /// <summary>Takes effect at the end of the frame; Destroy(null) does nothing.</summary>
         public static void Destroy(Object obj)
         {
