@@ -16,6 +16,7 @@ public class SwitchParentController : MonoBehaviour
     private float height;
     private float originalY;
     private int nbChildren;
+    private Coroutine moving;
 
     public float speed = .006f;
 
@@ -51,9 +52,13 @@ public class SwitchParentController : MonoBehaviour
             }
         }
         isOn = isOnTemp;
-        // A new coroutine is started per check, so a lowering and a raising one can run together
-        // on the same gate.
-        StartCoroutine(MoveGate());
+        // Each check stops the gate's previous move, so a lowering and a raising one never run
+        // together on the same gate.
+        if (moving != null)
+        {
+            StopCoroutine(moving);
+        }
+        moving = StartCoroutine(MoveGate());
     }
 
     IEnumerator MoveGate()

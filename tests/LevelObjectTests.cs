@@ -118,6 +118,13 @@ public class LevelObjectTests
         Assert.True(gate.GetComponent<Renderer>().enabled);
         Hold(70);
         At(new Vector3(5, 1, 0), gate);
+        Hold(14, KeyCode.Z);
+        Hold(14, KeyCode.S);
+        Hold(14, KeyCode.Z);
+        Hold(14, KeyCode.S);
+        Assert.InRange(gate.transform.position.y, 0.1f, 0.9f);
+        Hold(70);
+        At(new Vector3(5, 1, 0), gate);
     }
 
     static MovingPlatformController Moving(bool onDetection, bool keepMoving, params Vector3[] points)

@@ -43,6 +43,13 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
 
+        /// <summary>The coroutine ends where it waits; one that has ended already is left as it is.</summary>
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+            World.coroutines.Remove(routine);
+        }
+
         public void Invoke(string methodName, float time) =>
             World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.time + time });
 
