@@ -20,7 +20,7 @@ public class ProjectileController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		transform.Rotate(0, transform.rotation.y, transform.rotation.z + 3);
+		transform.Rotate(0, 0, 3);
 	}
 
 
@@ -31,8 +31,9 @@ public class ProjectileController : MonoBehaviour {
 	void OnTriggerEnter (Collider collision) {
 		if (collision.CompareTag("PlayerSkin")){
 			player = shapeController.Player;
-			// This coroutine runs on the projectile, so destroying the projectile would stop it.
-			StartCoroutine(player.GetComponent<DeathController>().LauchDestruction());
+			// The death runs on the level rules, which stay until its reload; this projectile can
+			// be destroyed before the death ends.
+			shapeController.StartCoroutine(player.GetComponent<DeathController>().LauchDestruction());
 			killedPlayer = true;
 		}
 		else if (collision.CompareTag("Wall") || collision.CompareTag("WallClimb") || collision.CompareTag("Floor")) {

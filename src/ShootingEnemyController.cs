@@ -22,10 +22,6 @@ public class ShootingEnemyController : MonoBehaviour {
         shapeController = GameObject.FindWithTag("LevelRules").GetComponent<PlayerShapeController>();
 
         currentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        projectileScript = projectile.GetComponent<ProjectileController>();
-        // Writes into the prefab's component, so every enemy sharing this projectile prefab ends
-        // up with the last value set.
-        projectileScript.travelTime = travelTime;
         // Starts far out so the first Shoot call, made before any Update, does not fire for a
         // rotating enemy unless range is at least 100.
         dist = 100;
@@ -54,11 +50,14 @@ public class ShootingEnemyController : MonoBehaviour {
         {
             var bullet = Instantiate(projectile, transform.position, transform.rotation);
             bullet.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
+            // Each bullet gets this enemy's travel time; the shared prefab is left as it is.
+            bullet.GetComponent<ProjectileController>().travelTime = travelTime;
         }
         else if (!rotate)
         {
             var bullet = Instantiate(projectile, transform.position, transform.rotation);
             bullet.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
+            bullet.GetComponent<ProjectileController>().travelTime = travelTime;
         }
         // The repeat is scheduled even when nothing fired, so the loop never stops while the
         // object is enabled.

@@ -260,7 +260,9 @@ public class LevelObjectTests
         GameObject player = Cube("Level1", new Vector3(0, 1, 0), Row(0, 0));
         Level.Block("Wall", "Wall", new Vector3(10, 1, -5));
         ShootingEnemyController walled = Turret(new Vector3(10, 1, 0), "Shot"), open = Turret(new Vector3(-10, 1, 0), "Bullet");
-        walled.transform.rotation = open.transform.rotation = Quaternion.Euler(0, 180, 0);
+        ShootingEnemyController shared = Turret(new Vector3(-12, 1, 0), "Unused");
+        shared.projectile = open.projectile;
+        walled.transform.rotation = open.transform.rotation = shared.transform.rotation = Quaternion.Euler(0, 180, 0);
         open.travelTime = 1.5f;
         Host.Frame(2);
         GameObject first = GameObject.Find("Shot(Clone)");
@@ -268,15 +270,18 @@ public class LevelObjectTests
         Host.Frame(68);
         Assert.Equal(1, Shots("Shot"));
         Assert.NotSame(first, GameObject.Find("Shot(Clone)"));
-        Assert.Equal(2, Shots("Bullet"));
+        Assert.Equal(4, Shots("Bullet"));
         Host.Frame(30);
-        Assert.Equal(1, Shots("Bullet"));
+        Assert.Equal(3, Shots("Bullet"));
+        Assert.Equal(3f, open.projectile.GetComponent<ProjectileController>().travelTime);
 
         ShootingEnemyController rotating = Turret(new Vector3(0, 1, 8), "Shot");
         rotating.rotate = true;
         rotating.range = 5;
+        rotating.travelTime = 2;
         Object.Destroy(walled.gameObject);
         Object.Destroy(open.gameObject);
+        Object.Destroy(shared.gameObject);
         Host.Frame(90);
         Assert.Equal(0, Shots("Shot"));
         Assert.True(rotating.transform.forward == Vector3.forward);
@@ -286,6 +291,8 @@ public class LevelObjectTests
         Host.Frame(130);
         Assert.Contains("death", Sounds);
         Assert.False(player.activeSelf);
+        Host.Frame(150);
+        Assert.NotNull(GameObject.Find("Player"));
     }
 
     [Fact]
