@@ -45,6 +45,7 @@ public class FallingPlatformController : MonoBehaviour
     IEnumerator RemoveDurability()
     {
         durability--;
+        int left = durability;
         // With durability 3: the first exit leaves 2 and G=1 (yellow), the second leaves 1 and
         // G=0.5, the third leaves 0 and G=0 (red).
         if (durability == maxDurability - 1 && durability != 0)
@@ -59,9 +60,9 @@ public class FallingPlatformController : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        // The Rigidbody is added only at exactly zero, after the 0.2 s colour delay, so later
-        // exits never add a second one.
-        if (durability == 0)
+        // Only the exit that took durability to zero adds the Rigidbody, after the 0.2 s colour
+        // delay, even when another exit comes within that delay; later exits never add a second.
+        if (left == 0)
         {
             transform.gameObject.AddComponent<Rigidbody>();
             Rigidbody rd = transform.gameObject.GetComponent<Rigidbody>();

@@ -92,6 +92,11 @@ public class GravityController : MonoBehaviour
     {
         countdown = countdownTime;
         countdownActivated = false;
+        // The emitter, turned over on each flip, is turned back with the gravity.
+        if (gravityType == GravityType.Inverted)
+        {
+            particles.transform.Rotate(new Vector3(180f, 0f, 0f));
+        }
         Physics.gravity = normalGravity;
         gravityType = GravityType.Normal;
     }

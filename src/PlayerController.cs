@@ -102,11 +102,11 @@ public class PlayerController : PlayerControllerBase {
         skin.transform.localRotation = Quaternion.identity;
     }
 
-    void UpdateVariables() {
+    void UpdateVariables(bool readGodKey = true) {
         can_move = !detectorController.is_falling && !is_moving && !is_climbing && !is_being_teleported && !blink.is_blinking && !rulesController.doingTransition;
         // God mode turns gravity off and makes the collider a trigger, so the player passes
         // through geometry. Velocity is cleared so it does not drift.
-        if (Input.GetKeyDown(KeyCode.G)) {
+        if (readGodKey && Input.GetKeyDown(KeyCode.G)) {
             RoundPosition();
             ResetRotation();
             god_mode = !god_mode;
@@ -220,8 +220,9 @@ public class PlayerController : PlayerControllerBase {
 
         yield return null;
         is_moving = false;
-        GetComponent<Rigidbody>().useGravity = true;
-        UpdateVariables();
+        GetComponent<Rigidbody>().useGravity = !god_mode;
+        // Update has already read this frame's G, so the key is not read a second time here.
+        UpdateVariables(false);
         // The landing sound plays only when the detector does not report falling; in water the
         // splash plays instead.
         if (!detectorController.is_falling) {
@@ -338,7 +339,7 @@ public class PlayerController : PlayerControllerBase {
             yield return null;
         }
         audioController.PlayRollSound();
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
         // is_climbing stays true 0.05 seconds after gravity returns, which blocks a new move.
         yield return new WaitForSeconds(0.05f);
         is_climbing = false;

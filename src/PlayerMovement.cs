@@ -188,11 +188,15 @@ public class PlayerMovement : MonoBehaviour
     /// </summary>
     void Reset()
     {
-        bool resetGame = Input.GetKey(KeyCode.R);
+        bool resetGame = Input.GetKeyDown(KeyCode.R);
         // Reloading is refused mid-move so a coroutine does not run against an unloading scene.
         if (resetGame && !ismoving)
         {
-            SceneManager.UnloadSceneAsync(currentScene.name);
+            // Unity refuses to unload the last loaded scene; the single-mode load replaces it.
+            if (SceneManager.sceneCount > 1)
+            {
+                SceneManager.UnloadSceneAsync(currentScene.name);
+            }
             SceneManager.LoadScene(currentScene.name);
         }
     }
@@ -585,8 +589,8 @@ public class PlayerMovement : MonoBehaviour
         soundListener.GetComponent<SoundController>().PlayRollSound();
 
         // Gravity is restored only here, so the cube floats if this coroutine is stopped before
-        // finishing.
-        GetComponent<Rigidbody>().useGravity = true;
+        // finishing; it stays off when G turned gravity off meanwhile.
+        GetComponent<Rigidbody>().useGravity = grav;
         yield return new WaitForSeconds(0.05f);
         isclimbing = false;
     }

@@ -32,6 +32,9 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
+        /// <summary>Every load here is single-mode, so the active scene is the one scene loaded.</summary>
+        public static int sceneCount => 1;
+
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
 
