@@ -140,9 +140,9 @@ public class MultiStolenTest : MonoBehaviour
                     playerName = "Player";
                 }
                 if(playerName != string.Empty){
+                    // The client's player is made in OnConnectedToServer, once the connection exists;
+                    // the server's player is the server's own.
                     Network.Connect(connectToIP, connectionPort);   
-                    Network.Instantiate(PlayerClient, new Vector3(1, 5, 1), Quaternion.identity, 0);
-                    Network.Instantiate(PlayerServer, new Vector3(0, 5, 0), Quaternion.identity, 0);
                                    
                     // The player name is saved only when Connect is pressed.
                     PlayerPrefs.SetString("playerName", playerName);
@@ -153,6 +153,13 @@ public class MultiStolenTest : MonoBehaviour
                 iWantToConnectToAServer = false;
             }
         }
+    }
+
+    /// <summary>
+    /// On the client, once connected, its own PlayerClient at (1,5,1).
+    /// </summary>
+    void OnConnectedToServer(){
+        Network.Instantiate(PlayerClient, new Vector3(1, 5, 1), Quaternion.identity, 0);
     }
 
     /// <summary>

@@ -102,7 +102,8 @@ public class NetworkMenuTests
         Assert.Equal(("127.0.0.1", 26500), Host.Joined);
         Assert.Equal("Player", PlayerPrefs.GetString("playerName"));
         At(new Vector3(1, 5, 1), GameObject.Find("PlayerClient(Clone)"));
-        At(new Vector3(0, 5, 0), GameObject.Find("PlayerServer(Clone)"));
+        Assert.Null(GameObject.Find("PlayerServer(Clone)"));
+        Assert.Empty(Host.Errors);
         Assert.Empty(Host.Shown);
         Hold(1, KeyCode.Escape);
         Shows("label:Connected to server: Server", "label:Ping; 0", "button:Disconnect", "button:Return To Game");

@@ -13,7 +13,7 @@ namespace UnityEngine
         /// <summary>Every AudioSource.PlayOneShot so far: the clip's name and the volume.</summary>
         public static IReadOnlyList<(string clip, float volume)> Sounds => sounds;
 
-        /// <summary>What scripts threw, as logged.</summary>
+        /// <summary>What scripts threw and the errors the engine logged.</summary>
         public static IReadOnlyList<string> Errors => World.errors;
 
         /// <summary>An empty world whose active scene is sceneName. PlayerPrefs are kept for the process.</summary>

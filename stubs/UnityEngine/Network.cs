@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine: the legacy Network API. No sockets are opened and no address is
-// dialled: the remote peer is the host, which makes players join or leave and syncs objects.
+// dialled: the remote peer is the host, which makes players join or leave and syncs objects. A
+// connection asked for is made at the start of the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum NetworkPeerType { Disconnected, Server, Client }
+    public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
 
     public struct NetworkPlayer
     {
@@ -77,13 +78,21 @@ namespace UnityEngine
             port = listenPort;
         }
 
-        /// <summary>Records the server joined; it runs in this process, so its ping is 0.</summary>
+        /// <summary>Records the server asked for; the peer is connecting until the next frame.</summary>
         public static void Connect(string IP, int remotePort)
         {
-            peerType = NetworkPeerType.Client;
+            peerType = NetworkPeerType.Connecting;
             address = IP;
             port = remotePort;
+        }
+
+        /// <summary>At the start of a frame: the server asked for runs in this process, so it answers at once, with ping 0; scripts get OnConnectedToServer.</summary>
+        internal static void Connected()
+        {
+            if (peerType != NetworkPeerType.Connecting) return;
+            peerType = NetworkPeerType.Client;
             peers.Add(new NetworkPlayer { id = ++lastId });
+            World.SendToAll("OnConnectedToServer");
         }
 
         public static void Disconnect()
@@ -93,9 +102,14 @@ namespace UnityEngine
             World.SendToAll("OnDisconnectedFromServer");
         }
 
-        /// <summary>An Instantiate whose copy belongs to this peer.</summary>
+        /// <summary>An Instantiate whose copy belongs to this peer; as in Unity, an error and null while not connected.</summary>
         public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
         {
+            if (peerType == NetworkPeerType.Disconnected || peerType == NetworkPeerType.Connecting)
+            {
+                World.Log("Failed Network.Instantiate because we are not connected.");
+                return null;
+            }
             Object copy = Object.Instantiate(prefab, position, rotation);
             owners[Object.Root(copy)] = 0;
             return copy;

@@ -41,6 +41,7 @@ namespace UnityEngine
         {
             inFrame = true;
             Input.NextFrame();
+            Network.Connected();
             AwakePending();
             StartPending();
             Broadcast("FixedUpdate");
@@ -156,9 +157,11 @@ namespace UnityEngine
         }
 
         /// <summary>An exception from a script is printed, as Unity logs it, and the frame goes on.</summary>
-        internal static void Log(Exception e)
+        internal static void Log(Exception e) => Log(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+
+        /// <summary>An error that the engine itself logs.</summary>
+        internal static void Log(string text)
         {
-            string text = e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace;
             errors.Add(text);
             Console.Error.WriteLine(text);
         }
