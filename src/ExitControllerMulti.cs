@@ -21,6 +21,8 @@ public class ExitControllerMulti : NetworkBehaviour {
 
     public string nextLevel = "None";
 
+    private bool loading;
+
 	// Use this for initialization
 	void Start () {
 		particles = GameObject.Find("ExitParticles");
@@ -59,8 +61,10 @@ public class ExitControllerMulti : NetworkBehaviour {
 	}
 
 	void ChangeLevel(){
-        // The value "None" makes the exit load nothing.
-        if(nextLevel != "None"){
+        // The value "None" makes the exit load nothing. Only the server changes the scene, and only
+        // for the first player in.
+        if(isServer && !loading && nextLevel != "None"){
+            loading = true;
             StartCoroutine(LoadNextLevel());
         }
 	}

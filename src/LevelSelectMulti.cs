@@ -17,6 +17,8 @@ public class LevelSelectMulti : NetworkBehaviour {
 
     public GameObject player;
 
+    private bool loading;
+
     // Use this for initialization
     void Start () {
         levelRulesController = GameObject.FindGameObjectWithTag("LevelRules").GetComponent<LevelRulesController>();
@@ -27,8 +29,10 @@ public class LevelSelectMulti : NetworkBehaviour {
     }
 
     void OnTriggerEnter(Collider other) {
-        // Checks the PlayerSkin tag, whereas the exit checks the collider named DetectorYN.
-        if(other.CompareTag("PlayerSkin")){
+        // Checks the PlayerSkin tag, whereas the exit checks the collider named DetectorYN. Only
+        // the server changes the scene, and only for the first player in.
+        if(isServer && !loading && other.CompareTag("PlayerSkin")){
+            loading = true;
             StartCoroutine(LoadLevel());
         }
     }

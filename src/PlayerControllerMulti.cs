@@ -12,7 +12,7 @@ public class PlayerControllerMulti : PlayerControllerBase {
     public bool is_moving, is_climbing;
     public bool can_move = true;
 
-    bool can_jc = true, water;
+    bool can_jc = true, water, reloading;
     /// <summary>
     /// Frame counts, not seconds: a normal roll takes 12 frames, a sprint roll 6, so roll speed
     /// depends on frame rate.
@@ -63,8 +63,8 @@ public class PlayerControllerMulti : PlayerControllerBase {
 		}
 		
 		
-		if (Input.GetKey (KeyCode.R)) {
-			// Reloads the current scene for every connected client through the server.
+		if (Input.GetKeyDown (KeyCode.R) && isServer) {
+			// The server reloads the current scene for every connected client, once a press.
 			nwManager.ServerChangeScene (currentScene.name);
 		}
 		
@@ -140,12 +140,12 @@ public class PlayerControllerMulti : PlayerControllerBase {
         skin.transform.localRotation = Quaternion.identity;
     }
 
-    void UpdateVariables() {
+    void UpdateVariables(bool readGodKey = true) {
         // Movement is allowed only when no roll, climb, fall or teleport is in progress, so only
         // one move coroutine runs at a time.
         can_move = (!detectorController.is_falling) && (!is_moving) && (!is_climbing) && (!is_being_teleported);
 
-        if (Input.GetKeyDown(KeyCode.G)) {
+        if (readGodKey && Input.GetKeyDown(KeyCode.G)) {
             RoundPosition();
             ResetRotation();
             god_mode = !god_mode;
@@ -259,11 +259,11 @@ public class PlayerControllerMulti : PlayerControllerBase {
         yield return null;
 
         is_moving = false;
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
 
         // Refreshing state here lets a fall that started at the end of the roll suppress the
-        // landing sound.
-        UpdateVariables();
+        // landing sound. Update has already read this frame's G, so the key is not read again.
+        UpdateVariables(false);
         if (!detectorController.is_falling) {
             if (!water) {
                 audioController.PlayRollSound();
@@ -329,7 +329,7 @@ public class PlayerControllerMulti : PlayerControllerBase {
         }
 
         audioController.PlayRollSound();
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
         // Short wait after gravity returns before another move can start.
         yield return new WaitForSeconds(0.05f);
         is_climbing = false;
@@ -346,9 +346,10 @@ public class PlayerControllerMulti : PlayerControllerBase {
             water = true;
         }
 
-		// Touching an enemy reloads the level for everyone; this fires every physics step while
-		// contact lasts.
-		if(other.CompareTag ("EnemyBody")||other.CompareTag("ShootingEnemy")){
+		// Touching an enemy makes the server reload the level for everyone, once, though this fires
+		// every physics step while contact lasts.
+		if(isServer && !reloading && (other.CompareTag ("EnemyBody")||other.CompareTag("ShootingEnemy"))){
+			reloading = true;
 			nwManager.ServerChangeScene (currentScene.name);
 		}
     }

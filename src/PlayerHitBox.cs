@@ -14,6 +14,7 @@ public class PlayerHitBox : NetworkBehaviour {
     GravityController gravityController;
     AudioController audioController;
     NetworkManager nwManager;
+    bool reloading;
 
     // Use this for initialization
     void Start () {
@@ -28,7 +29,9 @@ public class PlayerHitBox : NetworkBehaviour {
 	}
     void OnTriggerStay(Collider other) {
 
-		if(other.CompareTag ("EnemyBody")||other.CompareTag("ShootingEnemy")){
+		// Only the server reloads, and once, though the contact lasts several physics steps.
+		if(isServer && !reloading && (other.CompareTag ("EnemyBody")||other.CompareTag("ShootingEnemy"))){
+			reloading = true;
 			nwManager.ServerChangeScene (currentScene.name);
 		}
     }

@@ -72,14 +72,15 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void RAndEnemyTriggersMakeTheServerReloadTheSceneForEveryone()
+    public void RAndEnemyTriggersMakeTheServerAloneReloadTheSceneForEveryone()
     {
         GameObject local = Reloading("MP1");
         Hold(2);
         Hold(1, KeyCode.R);
-        Hold(1);
         GameObject reloaded = GameObject.Find("Player");
         Assert.NotSame(local, reloaded);
+        Hold(1, KeyCode.R);
+        Assert.Same(reloaded, GameObject.Find("Player"));
         foreach (string tag in new[] { "EnemyBody", "ShootingEnemy" })
         {
             Level.Block("Enemy", tag, reloaded.transform.position, true);
@@ -87,6 +88,12 @@ public class MultiplayerTests
             Assert.NotSame(reloaded, GameObject.Find("Player"));
             reloaded = GameObject.Find("Player");
         }
+
+        Host.PureClient();
+        Hold(1, KeyCode.R);
+        Level.Block("Enemy", "EnemyBody", reloaded.transform.position, true);
+        Hold(3);
+        Assert.Same(reloaded, GameObject.Find("Player"));
     }
 
     [Fact]
@@ -230,10 +237,9 @@ public class MultiplayerTests
         return local;
     }
 
-    [Fact]
-    public void MultiplayerObjectivesOpenTheExitAndTheExitOrAPadMakeTheServerChangeLevel()
+    /// <summary>Objectives at x 1 and 2, the exit to MP2 at (3, 0, 0) with its particles, and a pad to MP3 at x 4.</summary>
+    static ExitControllerMulti ExitAndPad()
     {
-        Multi("MP1", new Vector3(0, 1, 0), Row(0, 3));
         GameObject objectives = Level.Make("Objectives");
         foreach (int x in new[] { 1, 2 })
             Level.Block("Objective", "Untagged", new Vector3(x, 1, 0), true, objectives.transform).AddComponent<ObjectiveControllerMulti>();
@@ -242,6 +248,18 @@ public class MultiplayerTests
         exit.nextLevel = "MP2";
         exit.mat = Level.Material("open exit");
         exit.system = particles.AddComponent<ParticleSystem>();
+        GameObject pad = Level.Block("Pad", "Untagged", new Vector3(4, 0.55f, 0), true);
+        pad.transform.localScale = new Vector3(1, 0.1f, 1);
+        pad.AddComponent<LevelSelectMulti>().level = "MP3";
+        return exit;
+    }
+
+    [Fact]
+    public void MultiplayerObjectivesOpenTheExitAndTheExitOrAPadMakeTheServerChangeLevel()
+    {
+        Multi("MP1", new Vector3(0, 1, 0), Row(0, 4));
+        ExitControllerMulti exit = ExitAndPad();
+        GameObject particles = GameObject.Find("ExitParticles");
         Hold(14, KeyCode.S);
         Assert.Equal(1, exit.nbObjectives);
         Assert.Equal("objectives", Sounds.Last(s => s != "roll"));
@@ -255,12 +273,17 @@ public class MultiplayerTests
         Hold(7);
         Assert.Equal("MP2", SceneManager.GetActiveScene().name);
 
-        Multi("MP1", new Vector3(0, 1, 0), Row(0, 1));
-        GameObject pad = Level.Block("Pad", "Untagged", new Vector3(1, 0.55f, 0), true);
-        pad.transform.localScale = new Vector3(1, 0.1f, 1);
-        pad.AddComponent<LevelSelectMulti>().level = "MP3";
+        Multi("MP1", new Vector3(3, 1, 0), Row(3, 4));
+        ExitAndPad();
         Hold(14, KeyCode.S);
         Assert.Equal("MP3", SceneManager.GetActiveScene().name);
+
+        Multi("MP1", new Vector3(0, 1, 0), Row(0, 4));
+        ExitAndPad();
+        Host.PureClient();
+        for (int i = 0; i < 4; i++) Hold(14, KeyCode.S);
+        Hold(20);
+        Assert.Equal("MP1", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

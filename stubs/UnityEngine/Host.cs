@@ -29,6 +29,7 @@ namespace UnityEngine
             Application.quit = false;
             Application.levels.Clear();
             NetworkManager.singleton = null;
+            NetworkBehaviour.pureClient = false;
             Network.Reset();
             GUI.Reset();
             SceneManager.Reset(sceneName);
@@ -77,6 +78,9 @@ namespace UnityEngine
                 if (c is NetworkBehaviour nb) into.Add(nb);
             foreach (Transform child in t.children) Collect(child, into);
         }
+
+        /// <summary>Makes this peer a client of the high-level network, not its server: isServer is false until the next Start.</summary>
+        public static void PureClient() => NetworkBehaviour.pureClient = true;
 
         /// <summary>Makes the object a remote copy, not this peer's: its NetworkView's, and owned by the player given.</summary>
         public static void Remote(GameObject go, NetworkPlayer owner = default)
