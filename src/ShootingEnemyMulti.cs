@@ -26,12 +26,6 @@ public class ShootingEnemyMulti : NetworkBehaviour
     // Use this for initialization
 	void Start () {
         currentScene = SceneManager.GetActiveScene();
-        projectileScript = projectile.GetComponent<ProjectileController>();
-
-        // Sets travelTime on the prefab's component, so every projectile instantiated later starts
-        // with this value.
-        projectileScript.travelTime = travelTime;
-
         dist = 100f;
         
         shoot = false;
@@ -42,6 +36,8 @@ public class ShootingEnemyMulti : NetworkBehaviour
 
     void Update()
     {
+        // There is no target until a player enters the detection trigger, nor after it leaves.
+        if (player == null) { return; }
         dist = Vector3.Distance(transform.position, player.transform.position);
         if (shoot) { transform.LookAt(player.transform); }
         
@@ -54,11 +50,14 @@ public class ShootingEnemyMulti : NetworkBehaviour
         {           
             GameObject newObject = Instantiate(projectile, transform.position, transform.rotation) as GameObject;
             newObject.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
+            // Each projectile gets this enemy's travel time; the shared prefab is left as it is.
+            newObject.GetComponent<ProjectileController>().travelTime = travelTime;
         }
         else if (!rotate)
         {
             GameObject newObject = Instantiate(projectile, transform.position, transform.rotation) as GameObject;
             newObject.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
+            newObject.GetComponent<ProjectileController>().travelTime = travelTime;
         }
         // Rescheduled on every call, so the loop keeps running even when no projectile is spawned.
         Invoke("Shoot", fireRate);

@@ -299,6 +299,7 @@ public class MultiplayerTests
         always.projectile = Projectile("Bolt");
         always.player = local;
         Host.Frame(70);
+        Assert.Empty(Host.Errors);
         Assert.Equal(0, Shots("Shot"));
         Assert.Equal(2, Shots("Bolt"));
         turret.transform.position = new Vector3(0, 1, 3);
@@ -308,7 +309,10 @@ public class MultiplayerTests
         Assert.True(turret.transform.forward == Vector3.back);
         turret.transform.position = new Vector3(0, 1, 20);
         Host.Frame(60);
+        int logged = Host.Errors.Count;
         for (int i = 0; i < 70; i++, Host.Frame(1)) Assert.Equal(0, Shots("Shot"));
+        Assert.Equal(logged, Host.Errors.Count);
+        Assert.Equal(3f, turret.projectile.GetComponent<ProjectileController>().travelTime);
     }
 
     [Fact]
