@@ -57,9 +57,8 @@ public class ClientScript : NetworkBehaviour {
             return;
         }
 
-        // GetKey is true on every frame the key is held, so holding R reloads the scene each of
-        // those frames.
-        if (Input.GetKey(KeyCode.R)) {  // reset
+        // GetKeyDown is true only on the frame R goes down, so holding R reloads the scene once.
+        if (Input.GetKeyDown(KeyCode.R)) {  // reset
             SceneManager.LoadScene(currentScene.name); 
         } 
 
@@ -114,12 +113,12 @@ public class ClientScript : NetworkBehaviour {
         skin.transform.localRotation = Quaternion.identity;
     }
 
-    void UpdateVariables(){
+    void UpdateVariables(bool readGodKey = true){
         // Movement is blocked while the cube is falling, rolling, climbing or being teleported.
         can_move = !detectorController.is_falling && !is_moving && !is_climbing && !is_being_teleported;
         // The cube is snapped to the grid before the toggle. Gravity stays off for as long as god
         // mode is on.
-        if(Input.GetKeyDown(KeyCode.G)){
+        if(readGodKey && Input.GetKeyDown(KeyCode.G)){
             RoundPosition();
             ResetRotation();
             god_mode = !god_mode;
@@ -251,11 +250,11 @@ public class ClientScript : NetworkBehaviour {
         yield return null;
 
         is_moving = false;
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
         
         // The roll sound plays only if the cube has landed on something. Rolling off an edge is
-        // silent.
-        UpdateVariables();
+        // silent. Update has already read this frame's G, so the key is not read again.
+        UpdateVariables(false);
         if(!detectorController.is_falling){
             audioController.PlayRollSound();
         }
@@ -314,7 +313,7 @@ public class ClientScript : NetworkBehaviour {
         // This sound also plays when a climb is abandoned and the cube returns to its start.
         audioController.PlayRollSound();
         
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
         // is_climbing stays true for 0.05 s after gravity returns, which keeps can_move false
         // while the cube settles.
         yield return new WaitForSeconds(0.05f);

@@ -184,12 +184,12 @@ public class MultiPlayerMovement : NetworkBehaviour {
 	}
 
 	/// <summary>
-	/// R only resets while no roll is running, so a Move coroutine cannot later overwrite the reset
-	/// position.
+	/// R only resets while no roll or climb is running, so a Move or Climb coroutine cannot later
+	/// overwrite the reset position.
 	/// </summary>
 	private void Reset () {
 		bool reset = Input.GetKey (KeyCode.R);
-		if (reset & ismoving == false)
+		if (reset & ismoving == false & isclimbing == false)
 		{
 			transform.rotation = Quaternion.identity;
 			transform.position = new Vector3 (0, 0.52f, 0);
@@ -207,9 +207,9 @@ public class MultiPlayerMovement : NetworkBehaviour {
 		bool GravityTurn = Input.GetKeyDown(KeyCode.G);
 		bool JumpHeight = Input.GetKeyDown (KeyCode.Space);
 		bool Shift = Input.GetKey (KeyCode.LeftShift);
-		// Any running move, fall, climb or camera rotation blocks new input. Each move sets its
-		// own flag before starting its coroutine, so later branches in this same call are also
-		// blocked.
+		// Any running move, fall, climb or camera rotation blocks new input. A jump clears
+		// allowMove once started, so no roll or climb starts in the same call; the four directions
+		// exclude each other.
 		bool allowMove = !ismoving && !isfalling && !isclimbing && !cameraRotates;
 
 		if (GravityTurn) {
@@ -233,6 +233,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 			ismoving = true;
 			yStart = transform.position.y;
 			StartCoroutine (Jump (0.03f, 0.2f, 0.08f));
+			allowMove = false;
 		}
 		
 		// A blocked side with a climb detector touching starts a climb instead of a roll. A
@@ -462,7 +463,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 					transform.position = new Vector3(transform.position.x + (0.083f * x), transform.position.y - 0.06f, transform.position.z + (0.083f * z));
 					yield return new WaitForSeconds (normalspeed);
 					transform.rotation = Quaternion.identity;
-					transform.position = new Vector3 (xpos + (1.010f * x), ypos, zpos + (1.01f * z));
+					transform.position = new Vector3 (xpos + x, ypos, zpos + z);
 					yield return new WaitForSeconds (normalspeed);
 				}
 		
@@ -522,7 +523,8 @@ public class MultiPlayerMovement : NetworkBehaviour {
 	IEnumerator Climb(int x, int z){
 		
 			// Gravity is off while the scripted path runs so physics does not pull the cube off
-			// the curve. It is turned back on after the loop whichever end was reached.
+			// the curve. It is turned back on after the loop whichever end was reached, unless G
+			// turned it off meanwhile.
 			GetComponent<Rigidbody>().useGravity = false;
 		
 			KeyCode key = goForward;
@@ -605,7 +607,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 				yield return null;
 			}
 			
-			GetComponent<Rigidbody>().useGravity = true;
+			GetComponent<Rigidbody>().useGravity = grav;
 			
 			// isclimbing stays true for a short time after gravity returns, so a new move cannot
 			// start on the landing frame.

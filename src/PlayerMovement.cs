@@ -447,9 +447,9 @@ public class PlayerMovement : MonoBehaviour
 
         soundListener.GetComponent<SoundController>().PlayRollSound();
 
-        // 1.01 overshoots the cell a little; the idle snap in UpdatePosition rounds it back to the
-        // grid.
-        transform.position = startPos + new Vector3(1.01f * x, 0, 1.01f * z);
+        // Lands exactly one cell over, so no error builds up where the idle snap is skipped, as on
+        // a platform.
+        transform.position = startPos + new Vector3(x, 0, z);
         transform.rotation = Quaternion.identity;
 
         yield return new WaitForSeconds(moveSpeed);

@@ -63,7 +63,7 @@ public class ServerScript : MonoBehaviour {
             SyncedMovement();
             return;
         }
-        if (Input.GetKey(KeyCode.R)) {
+        if (Input.GetKeyDown(KeyCode.R)) {
             SceneManager.LoadScene(currentScene.name, LoadSceneMode.Single);
         }
 
@@ -122,10 +122,10 @@ public class ServerScript : MonoBehaviour {
     }
 
 
-    void UpdateVariables() {
+    void UpdateVariables(bool readGodKey = true) {
         can_move = (!detectorController.is_falling) && (!is_moving) && (!is_climbing) && (!is_being_teleported);
 
-        if (Input.GetKeyDown(KeyCode.G))
+        if (readGodKey && Input.GetKeyDown(KeyCode.G))
         {
             RoundPosition();
             ResetRotation();
@@ -266,10 +266,11 @@ public class ServerScript : MonoBehaviour {
         yield return null;
 
         is_moving = false;
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
 
-        // Refreshes state so a fall after the roll skips the landing sound.
-        UpdateVariables();
+        // Refreshes state so a fall after the roll skips the landing sound. Update has already read
+        // this frame's G, so the key is not read again.
+        UpdateVariables(false);
         if (!detectorController.is_falling) {
             audioController.PlayRollSound();
         }
@@ -327,7 +328,7 @@ public class ServerScript : MonoBehaviour {
         }
 
         audioController.PlayRollSound();
-        GetComponent<Rigidbody>().useGravity = true;
+        GetComponent<Rigidbody>().useGravity = !god_mode;
         yield return new WaitForSeconds(0.05f);
         is_climbing = false;
     }

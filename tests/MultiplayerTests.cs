@@ -153,7 +153,7 @@ public class MultiplayerTests
         Hold(7, KeyCode.LeftShift, KeyCode.Z);
         Hold(2);
         At(new Vector3(1, 0.5f, 1), player);
-        Hold(1, KeyCode.Space);
+        Hold(1, KeyCode.Space, KeyCode.D);
         Hold(12);
         Assert.True(player.transform.position.y > 1.5f);
         Hold(70);
