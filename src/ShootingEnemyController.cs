@@ -13,8 +13,6 @@ public class ShootingEnemyController : MonoBehaviour {
     public float range = 10.0f;
     public bool rotate = false;
 
-    ProjectileController projectileScript;
-
     // Use this for initialization
     void Start()
     {

@@ -20,8 +20,6 @@ public class ShootingEnemyMulti : NetworkBehaviour
     public bool rotate;
     public bool shoot;
 
-    private ProjectileController projectileScript;
-    
 	
     // Use this for initialization
 	void Start () {
