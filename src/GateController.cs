@@ -14,7 +14,7 @@ public class GateController : MonoBehaviour
         isDown =false;
         // The y scale is taken as the drop distance, so it follows the scale set on the gate in
         // the scene.
-        height = (float)gate.transform.localScale.y;
+        height = gate.transform.localScale.y;
         audioController = GameObject.Find("AudioController").GetComponent<AudioController>();
     }
 

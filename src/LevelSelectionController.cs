@@ -7,7 +7,7 @@ public class LevelSelectionController : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        levelRulesController = GameObject.FindWithTag("LevelRules").GetComponent<LevelRulesController>() as LevelRulesController;
+        levelRulesController = GameObject.FindWithTag("LevelRules").GetComponent<LevelRulesController>();
         print(this);
     }
 

@@ -31,7 +31,7 @@ public class PlayerController : PlayerControllerBase {
         levelRules = GameObject.FindWithTag("LevelRules");
         currentScene = SceneManager.GetActiveScene();
         rulesController = levelRules.GetComponent<LevelRulesController>();
-        detectorController = GetComponentInChildren<DetectorController>() as DetectorController;
+        detectorController = GetComponentInChildren<DetectorController>();
         gravityController = levelRules.GetComponent<GravityController>();
         audioController = GameObject.Find("AudioController").GetComponent<AudioController>();
         blink = GetComponent<BlinkAbility>();

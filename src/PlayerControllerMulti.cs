@@ -321,7 +321,7 @@ public class PlayerControllerMulti : PlayerControllerBase {
             } else if (i == listValuesXZ.Length-1) {
                 skin.transform.localRotation = Quaternion.identity;
                 transform.rotation = Quaternion.identity;
-                transform.position = start + deltaWallPos + new Vector3(axisPosX, GravityCorrection * 1f, axisPosZ);
+                transform.position = start + deltaWallPos + new Vector3(axisPosX, GravityCorrection, axisPosZ);
                 keep_climbing = false;
             }
 

@@ -417,7 +417,7 @@ public class PlayerMovement : MonoBehaviour
         var startPos = transform.position;
         transform.rotation = Quaternion.identity;
 
-        float pi = (float)Mathf.PI;
+        float pi = Mathf.PI;
         // Worked numbers at 3π/4: cos gives -0.707, so x offset is 0.5*1.414*(-0.707)+0.5 = 0 and
         // y is 0.5-0.5 = 0.
         float currentTheta = 3 * pi / 4;
@@ -439,7 +439,7 @@ public class PlayerMovement : MonoBehaviour
         {
             i++;
             currentTheta = 3 * pi / 4 + i * incrementor;
-            transform.position = startPos + new Vector3(x * (.5f * (float)Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f), .5f * (float)Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - .5f, z * (.5f * (float)Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f));
+            transform.position = startPos + new Vector3(x * (.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f), .5f * Mathf.Sqrt(2) * Mathf.Sin(currentTheta) - .5f, z * (.5f * Mathf.Sqrt(2) * Mathf.Cos(currentTheta) + .5f));
             // 90/limit degrees a step, so both the 12 normal steps and sprint's 6 tip a quarter turn.
             transform.Rotate(90f / limit * z, 0, -90f / limit * x);
             yield return new WaitForSeconds(moveSpeed);

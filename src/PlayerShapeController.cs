@@ -31,11 +31,11 @@ public class PlayerShapeController : MonoBehaviour {
         Vector3 pos = player.transform.position;
         Destroy(player);
 		if (currentShape == Shape.Cube) {
-			player = Instantiate(sphere) as GameObject;
+			player = Instantiate(sphere);
 			currentShape = Shape.Sphere;
 		}
 		else if (currentShape == Shape.Sphere) {
-			player = Instantiate(cube) as GameObject;
+			player = Instantiate(cube);
             currentShape = Shape.Cube;
         }
 		player.name = "Player";

@@ -46,14 +46,14 @@ public class ShootingEnemyMulti : NetworkBehaviour
         // only shoot false with rotate true skips firing.
         if (shoot)
         {           
-            GameObject newObject = Instantiate(projectile, transform.position, transform.rotation) as GameObject;
+            GameObject newObject = Instantiate(projectile, transform.position, transform.rotation);
             newObject.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
             // Each projectile gets this enemy's travel time; the shared prefab is left as it is.
             newObject.GetComponent<ProjectileController>().travelTime = travelTime;
         }
         else if (!rotate)
         {
-            GameObject newObject = Instantiate(projectile, transform.position, transform.rotation) as GameObject;
+            GameObject newObject = Instantiate(projectile, transform.position, transform.rotation);
             newObject.GetComponent<Rigidbody>().AddForce(transform.forward * bulletSpeed);
             newObject.GetComponent<ProjectileController>().travelTime = travelTime;
         }
