@@ -218,7 +218,7 @@ public class ClientScript : NetworkBehaviour {
         // Movement animation
         skin.transform.localPosition = Vector3.zero;
         skin.transform.localRotation = Quaternion.identity;
-        float pi = 3.1415927f;
+        float pi = Mathf.PI;
         // The cube pivots on its bottom edge, √2/2 from its centre, as theta runs from 3π/4 to
         // π/4. The horizontal offset goes 0 → 1, and the skin rises by at most 0.207 at π/2.
         float currentTheta = 3*pi/4;

@@ -222,7 +222,7 @@ public class PlayerControllerMulti : PlayerControllerBase {
         skin.transform.localPosition = Vector3.zero;
         ResetRotation();
 
-        float pi = (float)System.Math.PI;
+        float pi = Mathf.PI;
         // The cube pivots on its leading bottom edge: theta runs from 135 to 45 degrees, so the
         // centre offset 0.707*cos(theta)+0.5 goes from 0 to 1. Example with 12 frames: each frame
         // adds 7.5 degrees of roll.

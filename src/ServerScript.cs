@@ -237,7 +237,7 @@ public class ServerScript : MonoBehaviour {
         skin.transform.localPosition = Vector3.zero;
         skin.transform.localRotation = Quaternion.identity;
 
-        float pi = (float)System.Math.PI;
+        float pi = Mathf.PI;
         float currentTheta = 3f * pi / 4f;
 
 
