@@ -205,7 +205,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 		bool Forward = Input.GetKey (goForward) & !Input.GetKey(goLeft) & !Input.GetKey(goRight) & !Input.GetKey(goBack);
 		bool Back = Input.GetKey (goBack) & !Input.GetKey(goLeft) & !Input.GetKey(goForward) & !Input.GetKey(goRight);
 		bool GravityTurn = Input.GetKeyDown(KeyCode.G);
-		bool JumpHeight = Input.GetKeyDown (KeyCode.Space);
+		bool JumpPressed = Input.GetKeyDown (KeyCode.Space);
 		bool Shift = Input.GetKey (KeyCode.LeftShift);
 		// Any running move, fall, climb or camera rotation blocks new input. A jump clears
 		// allowMove once started, so no roll or climb starts in the same call; the four directions
@@ -228,7 +228,7 @@ public class MultiPlayerMovement : NetworkBehaviour {
 
 
 		// yStart records the height at the start of the move.
-		if (JumpHeight & allowMove)
+		if (JumpPressed & allowMove)
 		{
 			ismoving = true;
 			yStart = transform.position.y;
